@@ -1,5 +1,4 @@
 using UnityEngine;
-using DaldeLor.AssetBundleManager;
 using System;
 using Facebook;
 

@@ -34,7 +34,7 @@ public class WSItemContent : MonoBehaviour
 	{
 	}
 
-	public void Init( WSHaveItem item, bool state, bool sprState, bool checkSpr, int minCnt )
+	public void Init( WSHaveItem item, bool state, bool sprState, bool checkSpr, int minCnt = 1 )
 	{
 		mItemInfo = item;
 

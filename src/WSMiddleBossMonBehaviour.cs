@@ -635,10 +635,10 @@ public class WSMiddleBossMonBehaviour : MonoBehaviour {
 		{
 			GameObject		Prefab = WSResourceManager.Instance.mEffectItemPrefabs["ring"];
 			GameObject		effectObject = Instantiate(Prefab) as GameObject;
-			Vector3		effectPosition = gameObject.transform.localPosition;
-			effectPosition.z = Prefab.transform.localPosition.z;
+			Vector3		ringPosition = gameObject.transform.localPosition;
+			ringPosition.z = Prefab.transform.localPosition.z;
 			effectObject.transform.parent = WSGameManager.Instance.mTopEffectRoot;
-			effectObject.transform.localPosition = effectPosition;
+			effectObject.transform.localPosition = ringPosition;
 			effectObject.transform.localRotation = Quaternion.identity;
 			effectObject.transform.localScale = Prefab.transform.localScale;
 		}

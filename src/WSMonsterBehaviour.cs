@@ -12,6 +12,7 @@ public class WSMonsterBehaviour : MonoBehaviour {
 		MONSTATE_WAITTIME,
 		MONSTATE_MOVEFORWAD,
 		MONSTATE_DESTROY,
+		MONSTATE_STATIC,
 	};
 	#endregion
 	#region Field

@@ -13,7 +13,7 @@ public class WSRewardItemContents : MonoBehaviour
 	public UILabel mConditionLabel;
 	public UILabel mItemName;
 
-	public Table.REWARD_ITEM mData = null;
+	public Table.REWARD_ITEM mData;
 
 	void Start ()
 	{

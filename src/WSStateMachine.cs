@@ -62,7 +62,7 @@ public class WSStateMachine
     /// <summary>
     ///  State Machine의 상태 초기화.
     /// </summary>
-    public void InitializeState(WSState state, WSTrigger trigger)
+    public void InitializeState(WSState state, WSTrigger trigger = null)
     {
         // Begins the state right away, unlike ChangeState, which defers through FrameMove.
         mCurrState      =  state;
@@ -87,7 +87,7 @@ public class WSStateMachine
     /// <summary>
     ///  Add New State.
     /// </summary>
-    public void AddState(string key, WSState state, WSTrigger trigger)
+    public void AddState(string key, WSState state, WSTrigger trigger = null)
     {
         // Dictionary.Add throws on a duplicate key, so each key can be registered only once.
         mStates.Add(key, state);

@@ -555,6 +555,7 @@ namespace Table
 			EFF_RESOURCE = System.Convert.ToString (obj [28]);
 			EFF_ITEMGET_RESOURCE = System.Convert.ToString (obj [29]);
 		}
+		public enum sItemType { IT_CONSUMABLE = 2 };
 		// ITEM_Excel
 		public readonly int ID;
 		public readonly int TYPE;
