@@ -24,9 +24,9 @@ public partial class GameServer : IDisposable
 	// Result codes (the client checks 0, 2002, 2004, 2006 and RC_AUTH_USER_TRANS).
 	public const int RC_OK = 0, RC_BAD_REQUEST = 1000, RC_NEED_UPDATE = 2001, RC_VERSION_CURRENT = 2002, RC_ALREADY = 2003,
 		RC_REPEATED = 2004, RC_NOT_ENOUGH = 2006, RC_NOT_FOUND = 2007, RC_NOT_ALLOWED = 2008, RC_AUTH_USER_TRANS = 2010;
-	// ITEM_SHOP.PAY_TYPE and TARGET_TYPE: 2 star coin (cash) and 3 gold as in the message gift codes; any other
-	// pay type is a store purchase, paid only by a wallet record the client reported (RecordUserWallet).
-	public const int TYPE_CASH = 2, TYPE_GOLD = 3;
+	// ITEM_SHOP.PAY_TYPE and TARGET_TYPE (as the table's shop sheet has them): 1 star coin (cash), 2 gold. Any other
+	// pay type (0) is a store purchase, paid only by a wallet record the client reported (RecordUserWallet).
+	public const int TYPE_CASH = 1, TYPE_GOLD = 2;
 
 	// Settings; read when a user is made or a call is answered.
 	public string CurrentVersion = "1.0.0";

@@ -293,8 +293,9 @@ public partial class GameServer
 		return null;
 	}
 
-	/// <summary>The device's user, made on first use with the first CHARACTER row marked DEFAULT, the starting
-	/// gold and cash, and DEFAULT pieces of every ITEM row that has a DEFAULT.</summary>
+	/// <summary>The device's user, made on first use with the default witch (the first player CHARACTER row,
+	/// TYPE_CHARACTER 0, with DEFAULT 0: the client offers an unlock for DEFAULT 1 rows), the starting gold and cash,
+	/// and DEFAULT pieces of every ITEM row that has a DEFAULT (the room and pot the client seeds).</summary>
 	User Login(string device)
 	{
 		int id;
@@ -302,7 +303,7 @@ public partial class GameServer
 		var u = new User { ID = mNextID++, GameMoney = StartGold, Cash = StartCash };
 		mUsers[u.ID] = u;
 		mDevices[device] = u.ID;
-		CHARACTER c = mCharacter.FirstOrDefault(x => x.DEFAULT != 0) ?? mCharacter.FirstOrDefault();
+		CHARACTER c = mCharacter.FirstOrDefault(x => x.TYPE_CHARACTER == 0 && x.DEFAULT == 0) ?? mCharacter.FirstOrDefault();
 		if (c != null) mWitches.Add(new Witch { ID = mNextID++, UserID = u.ID, CharacterID = c.ID });
 		foreach (ITEM item in mItem.Where(x => x.DEFAULT > 0)) AddItem(u, item.ID, item.DEFAULT);
 		return u;

@@ -7,11 +7,9 @@ using UnityEngine;
 public abstract class UIWidget : MonoBehaviour
 {
 	[SerializeField] Color mColor = Color.white;
-	[SerializeField] int mDepth = 0;
 
 	public Color color { get { return mColor; } set { mColor = value; } }
 	public float alpha { get { return mColor.a; } set { mColor.a = value; } }
-	public int depth { get { return mDepth; } set { mDepth = value; } }
 
 	/// <summary>Sizing the widget to its art; the stand-in has no art, so nothing changes.</summary>
 	public virtual void MakePixelPerfect() { }
