@@ -5,7 +5,6 @@
 // Each user's state is kept in memory; prices and amounts come from the game's table file.
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
@@ -111,9 +110,11 @@ public partial class GameServer : IDisposable
 			{
 				string form;
 				using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) form = r.ReadToEnd();
-				object answer;
-				lock (mLock) answer = Call(path, HttpUtility.ParseQueryString(form));
-				if (answer != null) body = JsonSerializer.SerializeToUtf8Bytes(answer, sJson);
+				lock (mLock)
+				{
+					object answer = Call(path, HttpUtility.ParseQueryString(form));
+					if (answer != null) body = JsonSerializer.SerializeToUtf8Bytes(answer, sJson);
+				}
 			}
 			if (body == null) ctx.Response.StatusCode = 404;
 		}

@@ -72,7 +72,10 @@ public partial class GameServer
 					s.PlayRank = 1 + Buddies(u).Count(b => ScoreOf(b, s.StageID) != null && ScoreOf(b, s.StageID).BestSCore > s.BestSCore);
 					return s;
 				}));
-			case "GetUserAuthListByID": return L(mAuths.Where(a => a.UserID == I("targetUserID")));
+			case "GetUserAuthListByID":		// another user's token and email are not handed out
+				return L(mAuths.Where(a => a.UserID == I("targetUserID")).Select(a => a.UserID == u.ID ? a : new Auth { UserID = a.UserID,
+					AuthType = a.AuthType, AuthID = a.AuthID, AuthNick = a.AuthNick, AuthPhoto = a.AuthPhoto, AuthToken = "", AuthEmail = "",
+					AuthUpdate = a.AuthUpdate, AuthRegist = a.AuthRegist }));
 			case "GetUserInviteListByID": return L(mInvites.Where(i => i.UserID == u.ID));
 			case "GetUserBuddyWitchListByID": return L(Buddies(u).SelectMany(b => mWitches.Where(w => w.UserID == b.ID)));
 			case "GetUserBuddyScoreListByID":
