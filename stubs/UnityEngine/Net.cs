@@ -76,6 +76,9 @@ namespace UnityEngine
 		{
 			get
 			{
+				// The answer comes from this machine: a poll waits for it (30 s at most), so it arrives on the
+				// frame after the request however fast the frames run.
+				if (!mDone && mTask != null) ((IAsyncResult)mTask).AsyncWaitHandle.WaitOne(30000);
 				if (mDone || mTask == null || !mTask.IsCompleted) return mDone;
 				mDone = true;
 				if (mTask.Status == TaskStatus.RanToCompletion)
