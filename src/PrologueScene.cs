@@ -211,6 +211,7 @@ public class PrologueScene : MonoBehaviour
 						mTitleBehaviour.SetProgressLabel(WSConstantsTable.sStrPrlogueLoadingComplete_en);
 					}
 				}
+				DataManager.Init();
 				UserData.Instance.MakeExpTable();
 			}
 			break;
