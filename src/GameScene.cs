@@ -18,7 +18,7 @@ public class GameScene : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape) && WSGameManager.Instance.mPauseGame == false)
         {
             Dialog.popup_Exit(ExitGame);
-            WSGameManager.Instance.PauseGame(true);
+            WSGameManager.Instance.PauseGame(true, false);
         }
 
     }

@@ -13,8 +13,8 @@ public class WSStageContent : MonoBehaviour
 	bool mCleared = false;
 	
 	public UISprite mIconSpr;
-	public GameObject[] mBuddySlots;
-	public UITexture[] mBuddyImages;
+	public GameObject[] mBuddySlots = new GameObject[ 3 ];
+	public UITexture[] mBuddyImages = new UITexture[ 3 ];
 	
 	public GameObject mBuddyRoot;
  

@@ -66,6 +66,7 @@ public class dlg_Cash_Shop_script : MonoBehaviour
 				m_purchase_Bonus[i] = transform.FindChild(s1 + s4).GetComponent<UILabel>();
 			}
 			
+			transform.FindChild(s1).GetComponent<WSShopContent>().BuyCode = m_CashBuyCode[i];
 			Table.ITEM_SHOP shopItem = DataManager.GetItemShopByBuyCode( m_CashBuyCode[i] );
 			
 			if (m_Price_Money[i])

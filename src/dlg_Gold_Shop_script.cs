@@ -61,6 +61,7 @@ public class dlg_Gold_Shop_script : MonoBehaviour
 				m_purchase_Bonus[i] = transform.FindChild(s1 + s4).GetComponent<UILabel>();
 			}
 			
+			transform.FindChild(s1).GetComponent<WSShopContent>().BuyCode = m_GoldBuyCode[i];
 			Table.ITEM_SHOP shopItem = DataManager.GetItemShopByBuyCode( m_GoldBuyCode[i] );
 			
 			if (m_Price_Cash[i])

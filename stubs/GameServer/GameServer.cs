@@ -30,6 +30,8 @@ public partial class GameServer : IDisposable
 	// Settings; read when a user is made or a call is answered.
 	public string CurrentVersion = "1.0.0";
 	public int StartGold = 1000, StartCash = 10, ReviewRewardCash = 10, MaxWitchLevel = 30, StagesPerLevel = 6;
+	/// <summary>Pieces every new user starts with: item id to count.</summary>
+	public Dictionary<int, int> StartItems = new Dictionary<int, int>();
 	/// <summary>Table file (default: Resources/BinaryData/Table.bytes of the engine stand-in) and bundle list
 	/// (default: bundles.txt beside this assembly); both are read by Start.</summary>
 	public string TablePath, BundleListPath;

@@ -298,7 +298,7 @@ public partial class GameServer
 
 	/// <summary>The device's user, made on first use with the default witch (the first player CHARACTER row,
 	/// TYPE_CHARACTER 0, with DEFAULT 0: the client offers an unlock for DEFAULT 1 rows), the starting gold and cash,
-	/// and DEFAULT pieces of every ITEM row that has a DEFAULT (the room and pot the client seeds).</summary>
+	/// DEFAULT pieces of every ITEM row that has a DEFAULT (the room and pot the client seeds) and the StartItems.</summary>
 	User Login(string device)
 	{
 		int id;
@@ -309,6 +309,7 @@ public partial class GameServer
 		CHARACTER c = mCharacter.FirstOrDefault(x => x.TYPE_CHARACTER == 0 && x.DEFAULT == 0) ?? mCharacter.FirstOrDefault();
 		if (c != null) mWitches.Add(new Witch { ID = mNextID++, UserID = u.ID, CharacterID = c.ID });
 		foreach (ITEM item in mItem.Where(x => x.DEFAULT > 0)) AddItem(u, item.ID, item.DEFAULT);
+		foreach (KeyValuePair<int, int> item in StartItems) AddItem(u, item.Key, item.Value);
 		return u;
 	}
 

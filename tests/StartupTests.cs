@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StartupTests
+{
+	[Fact]
+	public void GuestStartUpReachesTheLobbyWithTheServersGoldAndCash()
+	{
+		using (GameDriver g = new GameDriver(setUp: s => { s.StartGold = 1234; s.StartCash = 56; }))
+		{
+			Assert.True(g.GuestToLobby());
+			g.Run("frames 2");
+			Assert.Equal("1234", g.Text(GameDriver.LobbyPath + "/mGoldLabel"));
+			Assert.Equal("56", g.Text(GameDriver.LobbyPath + "/mCashLabel"));
+			Assert.True(UserData.Instance.mbGuestMode);
+		}
+	}
+
+	[Fact]
+	public void FacebookStartUpStoresTheAuthEntryOnTheServer()
+	{
+		using (GameDriver g = new GameDriver("fb100|Ann|ann@example.com"))
+		{
+			Assert.True(g.ToLoginButtons());
+			g.Run("tap " + GameDriver.TitlePath + " OnLoginFacebook");
+			Assert.True(g.Until(g.InLobby));
+			WSNetGetUserAuthListData[] rows = null;
+			WSNetworkManager.Instance.GetUserAuthListByID(WSNetworkManager.Instance.UserID, (m, p, e) => rows = p as WSNetGetUserAuthListData[]);
+			Assert.True(g.Until(() => rows != null));
+			Assert.Contains(rows, r => r.AuthType == 1 && r.AuthID == "fb100" && r.AuthNick == "Ann");
+			Assert.False(UserData.Instance.mbGuestMode);
+		}
+	}
+
+	[Fact]
+	public void AVersionThatIsNotCurrentStopsAtTheUpdatePopup()
+	{
+		using (GameDriver g = new GameDriver(setUp: s => s.CurrentVersion = "9.9.9"))
+		{
+			string popup = "1_MainObject/dlg_Popup(Clone)";
+			Assert.True(g.Until(() => g.Find(popup) != null));
+			g.Run("tap " + GameDriver.TitlePath + " OnLoginGuest");
+			g.Run("frames 300");
+			Assert.Equal(0, Application.loadedLevel);
+			Assert.Equal(0, WSNetworkManager.Instance.UserID);
+			Assert.Equal(WSConstantsTable.sStrPrlogueNeedUpdate_en, g.Text(popup + "/txt_Content"));
+
+			TextWriter console = Console.Out;
+			StringWriter printed = new StringWriter();
+			Console.SetOut(printed);
+			try { g.Run("tap " + popup + " BTN_Confirm"); }
+			finally { Console.SetOut(console); }
+			Assert.Contains("OpenURL: https://play.google.com/", printed.ToString());
+		}
+	}
+
+	[Fact]
+	public void BackKeyOpensTheExitPopupWhoseCancelReturnsAndOkQuits()
+	{
+		using (GameDriver g = new GameDriver())
+		{
+			Assert.True(g.GuestToLobby());
+			string popup = "1_MainObject/popup_Exit(Clone)";
+			g.Run("key Escape");
+			g.Run("tap " + popup + " OnExitCancel");
+			Assert.Null(g.Find(popup));
+			Assert.False(Engine.QuitRequested);
+
+			g.Run("key Escape");
+			g.Run("tap " + popup + " OnExitOK");
+			Assert.True(Engine.QuitRequested);
+		}
+	}
+}
