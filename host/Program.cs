@@ -11,6 +11,9 @@ public static class Program
 	public static GameServer StartServer()
 	{
 		GameServer server = new GameServer();
+		// WS_START_ITEMS "itemID:count,...": items a new user of the server stand-in starts with.
+		foreach (string kv in (Environment.GetEnvironmentVariable("WS_START_ITEMS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+			server.StartItems[int.Parse(kv.Split(':')[0])] = int.Parse(kv.Split(':')[1]);
 		server.Start();
 		string at = "127.0.0.1:" + server.Port;
 		Engine.HostMap = "api.game.example=" + at + ";assets.game.example=" + at;

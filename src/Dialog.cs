@@ -227,7 +227,12 @@ public static class Dialog
 	public static void dlg_RankingFriend()
 	{
 		ClearScreen(false);
-		Screen<WSDlg_RankingFriend>("Prefabs/UI/dlg_RankingFriend").Init();
+		WSDlg_RankingFriend dlg = Screen<WSDlg_RankingFriend>("Prefabs/UI/dlg_RankingFriend");
+		// As the prefab's ranking row is wired: the hat switch on its child mSendOnOff reports to the row.
+		GameObject row = dlg.mRankingDraggablePanel.GetComponentInChildren<UIGrid>().transform.FindChild("Row").gameObject;
+		row.SetActive(false);
+		row.GetComponent<WSRankingContent>().mSendOnOff.GetComponent<UICheckbox>().eventReceiver = row;
+		dlg.Init();
 	}
 
 	public static void dlg_MessageBox()
@@ -336,7 +341,14 @@ public static class Dialog
 
 	public static void dlg_FriendConfirm(Dictionary<int, WSNetGetUserBuddyWitchListData> witches)
 	{
-		Open<WSDlg_FriendConfirm>("Prefabs/UI/dlg_FriendConfirm").Init(witches);
+		WSDlg_FriendConfirm dlg = Open<WSDlg_FriendConfirm>("Prefabs/UI/dlg_FriendConfirm");
+		// As in the prefab, each level slot holds two labels: HP, then attack.
+		foreach(GameObject slot in new GameObject[] { dlg.mLevelInfoSlot1, dlg.mLevelInfoSlot2, dlg.mLevelInfoSlot3 })
+		{
+			slot.transform.FindChild("HP").GetComponent<UILabel>();
+			slot.transform.FindChild("Attack").GetComponent<UILabel>();
+		}
+		dlg.Init(witches);
 	}
 
 	#endregion
@@ -420,7 +432,12 @@ public static class Dialog
 
 	public static void dlg_GameMain(WSDelegate onPause, WSDelegate onUseItem)
 	{
-		WSDlg_GameMain dlg = Open<WSDlg_GameMain>("Prefabs/UI/dlg_GameMain");
+		// One HUD for the whole play: a later stage keeps it, with its coins, HP and items.
+		WSDlg_GameMain dlg = WSGameManager.Instance.mUIGameMain;
+		if(null == dlg)
+		{
+			dlg = Open<WSDlg_GameMain>("Prefabs/UI/dlg_GameMain");
+		}
 		dlg.onPausePub = onPause;
 		dlg.onUseItemPub = onUseItem;
 		WSGameManager.Instance.mUIGameMain = dlg;

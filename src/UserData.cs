@@ -630,6 +630,7 @@ public class UserData
         mObtainCoin = 0;
         mObtainPoint = 0;
         mPlayWitchInfos.Clear();
+        mSelectedFriendWitch = null;
     }
 
     /// <summary>

@@ -147,7 +147,7 @@ public class WSBonusBehaviour : MonoBehaviour {
 		}
 		
 		// When mMaxHP is 0 or less, 100 is used as the divisor.
-		mHPProgressBar.Progress = ce.HP / (ce.mMaxHP>0 ? ce.mMaxHP : 100);
+		mHPProgressBar.Progress = (float)ce.HP / (ce.mMaxHP>0 ? ce.mMaxHP : 100);
 		
 	}
 	

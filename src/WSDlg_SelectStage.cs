@@ -357,6 +357,7 @@ public class WSDlg_SelectStage : MonoBehaviour
 			if( err == eWSNETERROR.WSNE_OK )
 			{
 				UserData.Instance.mBuddyStageRanking.Clear();
+				UserData.Instance.ResetTargetScores();
 				
 				WSNetGetUserBuddyScoreByIDAndStageData[] buddyList = param as WSNetGetUserBuddyScoreByIDAndStageData[];
 				

@@ -122,7 +122,7 @@ public class WSRankingContent : MonoBehaviour
 		}
 
 		// 스테이지 처리
-		string temp = "Worldmap_st0" + ((data.StageID % WSConstantsTable.sMaxStagePerLevel) + 1).ToString();
+		string temp = "Worldmap_st0" + (((data.StageID - 1) % WSConstantsTable.sMaxStagePerLevel) + 1).ToString();
 		if (null != mStageSprite)
 		{
 			mStageSprite.GetComponent< UISprite >().spriteName = temp;

@@ -14,6 +14,15 @@ public sealed class GameDriver : IDisposable
 
 	public GameDriver(string fbUser = "", string fbFriends = "", string device = "device-1", Action<GameServer> setUp = null)
 	{
+		Server = new GameServer();
+		if (setUp != null) setUp(Server);
+		Server.Start();
+		Relogin(fbUser, fbFriends, device);
+	}
+
+	/// <summary>A fresh start of the game (another player when the device and identity differ) on the same server.</summary>
+	public void Relogin(string fbUser, string fbFriends, string device)
+	{
 		Engine.Reset();
 		typeof(UserData).GetField("s_inst", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		FB.Logout();
@@ -21,9 +30,6 @@ public sealed class GameDriver : IDisposable
 		FB.Friends = fbFriends;
 		Engine.DeviceId = device;
 		Engine.Language = SystemLanguage.English;
-		Server = new GameServer();
-		if (setUp != null) setUp(Server);
-		Server.Start();
 		Engine.HostMap = "api.game.example=127.0.0.1:" + Server.Port + ";assets.game.example=127.0.0.1:" + Server.Port;
 		Scenes.Register();
 		Application.LoadLevel(0);

@@ -289,6 +289,8 @@ public partial class GameServer
 					u.GameMoney += r.GOLD;
 					u.Cash += r.STARCOIN;
 					AddItem(u, r.REWARD_ITEM_ID, r.ITEM_AMOUNT);
+					mMessages.Add(new Message { ID = mNextID++, UserID = u.ID, GiftType = r.STARCOIN != 0 ? 2 : r.GOLD != 0 ? 3 : 7, GiftTargetID = r.REWARD_ITEM_ID,
+						GiftCount = r.STARCOIN != 0 ? r.STARCOIN : r.GOLD != 0 ? r.GOLD : r.ITEM_AMOUNT, MessageText = "An invite reward", MessageSend = DateTime.Now });
 				}
 				return R(RC_OK, u.InviteCount);
 			}

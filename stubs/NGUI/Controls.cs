@@ -10,13 +10,15 @@ public class UIButton : MonoBehaviour
 	public bool isEnabled { get; set; } = true;
 }
 
-/// <summary>On a change it sends OnActivate(bool) to its own object; with a radio root, checking it unchecks the others below that root.</summary>
+/// <summary>On a change it sends OnActivate(bool) to its event receiver (its own object unless set); with a radio root, checking it unchecks the others below that root.</summary>
 public class UICheckbox : MonoBehaviour
 {
 	// Unchecked unless the code says otherwise: the prefabs that would set it are not here.
 	public bool startsChecked = false;
 	// A property, not a serialized field: a blank prefab has no radio group.
 	public Transform radioButtonRoot { get; set; }
+	// A property too: a blank prefab names no receiver; code standing in for the prefab may set one.
+	public GameObject eventReceiver { get; set; }
 
 	bool mChecked = false;
 	bool mStarted = false;
@@ -48,7 +50,7 @@ public class UICheckbox : MonoBehaviour
 			foreach (UICheckbox cb in radioButtonRoot.GetComponentsInChildren<UICheckbox>())
 				if (cb != this && cb.mStarted && cb.mChecked) cb.Set(false, false);
 		}
-		gameObject.SendMessage("OnActivate", state, SendMessageOptions.DontRequireReceiver);
+		(eventReceiver != null ? eventReceiver : gameObject).SendMessage("OnActivate", state, SendMessageOptions.DontRequireReceiver);
 	}
 }
 

@@ -102,8 +102,8 @@ namespace UnityEngine
 		// Clears everything for a fresh start (tests): every object, time, input, posted actions, prefs, caches, scenes.
 		public static void Reset()
 		{
-			foreach (var g in RootObjects) Kill(g);
-			Flush();
+			// OnDestroy handlers may make new objects (lazy singletons): they go too.
+			for (int pass = 0; pass < 5 && RootObjects.Length > 0; pass++) { foreach (var g in RootObjects) Kill(g); Flush(); }
 			sObjects.Clear(); sBehaviours.Clear(); sStarts.Clear(); sDestroys.Clear(); sScenes.Clear();
 			lock (sPosted) sPosted.Clear();
 			sFrame = 0; sPendingLevel = -1; sLoadedLevel = 0; QuitRequested = false;
@@ -398,7 +398,8 @@ namespace UnityEngine
 		}
 
 		// Null serialized fields (public or [SerializeField], not [HideInInspector]) of a Component or GameObject
-		// type, and null slots of arrays that the code sized, get blank placeholder children named after the field.
+		// type, and null slots of arrays that the code sized, get blank placeholder children named after the field;
+		// a null serialized array becomes empty (Unity's deserializer leaves none null).
 		static void Fill(Component comp)
 		{
 			var g = comp.mGO;
@@ -411,6 +412,7 @@ namespace UnityEngine
 						|| f.IsNotSerialized || f.IsInitOnly) continue;
 					var ft = f.FieldType;
 					if (Fillable(ft, own)) { if (f.GetValue(comp) == null) f.SetValue(comp, FillOne(g, f.Name, ft)); }
+					else if (ft.IsArray && f.GetValue(comp) == null) f.SetValue(comp, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsArray && Fillable(ft.GetElementType(), own) && f.GetValue(comp) is Array a)
 						for (int i = 0; i < a.Length; i++)
 							if (a.GetValue(i) == null) a.SetValue(FillOne(g, f.Name + i, ft.GetElementType()), i);
