@@ -107,7 +107,7 @@ namespace UnityEngine
 			sObjects.Clear(); sBehaviours.Clear(); sStarts.Clear(); sDestroys.Clear(); sScenes.Clear();
 			lock (sPosted) sPosted.Clear();
 			sFrame = 0; sPendingLevel = -1; sLoadedLevel = 0; QuitRequested = false;
-			Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.sCache.Clear(); Caching.CleanCache();
+			Time.Reset(); Input.Reset(); Random.Reset(); PlayerPrefs.Reset(); Resources.sCache.Clear(); Caching.CleanCache();
 		}
 
 		internal static void LoadLevelNow()

@@ -139,7 +139,8 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static readonly System.Random sRandom = new System.Random();
+		static System.Random sRandom = new System.Random();
+		internal static void Reset() { sRandom = new System.Random(0); }	// tests: the same draws every run
 		public static int Range(int min, int max) { return max <= min ? min : sRandom.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)sRandom.NextDouble() * (max - min); }
 	}
