@@ -65,14 +65,24 @@ public sealed class GameDriver : IDisposable
 
 	public bool InLobby()
 	{
-		GameObject wait = Find("1_MainObject/dlg_Wait");
-		return Application.loadedLevel == 1 && Find(LobbyPath) != null && (wait == null || !wait.activeSelf);
+		return Application.loadedLevel == 1 && Find(LobbyPath) != null && Idle();
 	}
 
-	public bool GuestToLobby()
+	/// <summary>No wait indicator shows (no request is pending that the screen waits for).</summary>
+	public bool Idle()
+	{
+		GameObject wait = Find("1_MainObject/dlg_Wait");
+		return wait == null || !wait.activeSelf;
+	}
+
+	public bool GuestToLobby() { return ToLobby("OnLoginGuest"); }
+
+	public bool FacebookToLobby() { return ToLobby("OnLoginFacebook"); }
+
+	bool ToLobby(string loginButton)
 	{
 		if (!ToLoginButtons()) return false;
-		Run("tap " + TitlePath + " OnLoginGuest");
+		Run("tap " + TitlePath + " " + loginButton);
 		return Until(InLobby);
 	}
 

@@ -48,9 +48,7 @@ public class OwnTypesTests
 	{
 		using (GameDriver g = new GameDriver("fb7|Ann|ann@example.com"))
 		{
-			Assert.True(g.ToLoginButtons());
-			g.Run("tap " + GameDriver.TitlePath + " OnLoginFacebook");
-			Assert.True(g.Until(g.InLobby));
+			Assert.True(g.FacebookToLobby());
 			AudioSource[] sources = WSSoundManager.Instance.GetComponents<AudioSource>();	// music, effects
 			string settings = "1_MainObject/dlg_Game_Setting(Clone)";
 			g.Run("tap " + Lobby + " OnGameSetting");

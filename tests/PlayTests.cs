@@ -23,9 +23,7 @@ public class PlayTests
 	static void Login(GameDriver g, string fbUser, string friends)
 	{
 		g.Relogin(fbUser, friends, fbUser.Split('|')[0]);
-		Assert.True(g.ToLoginButtons());
-		g.Run("tap " + GameDriver.TitlePath + " OnLoginFacebook");
-		Assert.True(g.Until(g.InLobby));
+		Assert.True(g.FacebookToLobby());
 	}
 
 	static string Sprite(GameDriver g, string path) { return g.Find(path).GetComponent<UISprite>().spriteName; }

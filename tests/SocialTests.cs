@@ -18,9 +18,7 @@ public class SocialTests
 
 	static void ToLobby(GameDriver g)
 	{
-		Assert.True(g.ToLoginButtons());
-		g.Run("tap " + GameDriver.TitlePath + " OnLoginFacebook");
-		Assert.True(g.Until(g.InLobby));
+		Assert.True(g.FacebookToLobby());
 		g.Run("frames 3");
 	}
 

@@ -23,9 +23,7 @@ public class StartupTests
 	{
 		using (GameDriver g = new GameDriver("fb100|Ann|ann@example.com"))
 		{
-			Assert.True(g.ToLoginButtons());
-			g.Run("tap " + GameDriver.TitlePath + " OnLoginFacebook");
-			Assert.True(g.Until(g.InLobby));
+			Assert.True(g.FacebookToLobby());
 			WSNetGetUserAuthListData[] rows = null;
 			WSNetworkManager.Instance.GetUserAuthListByID(WSNetworkManager.Instance.UserID, (m, p, e) => rows = p as WSNetGetUserAuthListData[]);
 			Assert.True(g.Until(() => rows != null));

@@ -17,17 +17,11 @@ public class WitchPetTests
 		return g;
 	}
 
-	static bool Idle(GameDriver g)
-	{
-		GameObject wait = g.Find("1_MainObject/dlg_Wait");
-		return wait == null || !wait.activeSelf;
-	}
-
 	/// <summary>Taps a handler that sends a request, then waits for the answer and the refresh it starts.</summary>
 	static void Send(GameDriver g, string path, string handler)
 	{
 		g.Run("tap " + path + " " + handler);
-		Assert.True(g.Until(() => Idle(g)));
+		Assert.True(g.Until(() => g.Idle()));
 		g.Run("frames 1");
 	}
 
