@@ -20,7 +20,7 @@ namespace UnityEngine
 		internal static int sFrame, sPendingLevel = -1, sLoadedLevel;
 		const int MaxPlaceholderDepth = 3;
 
-		// Settings (see the team contract); initialised from environment variables.
+		// Settings (see the README); initialised from environment variables.
 		public static SystemLanguage Language { get; set; } = Parse("WS_LANGUAGE", SystemLanguage.English);
 		public static RuntimePlatform Platform { get; set; } = Parse("WS_PLATFORM", RuntimePlatform.Android);
 		public static string PlayerPrefsPath { get; set; } = Environment.GetEnvironmentVariable("WS_PLAYERPREFS");

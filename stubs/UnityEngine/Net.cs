@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): WWW (real HTTP to loopback only, polled through isDone), WWWForm,
-// Caching (in memory) and AssetBundle (the stand-in's plain zip format: see the team contract).
+// Caching (in memory) and AssetBundle (the stand-in's plain format: a zip of named entries; an empty entry is a blank
+// placeholder typed by its extension, a .bytes/.txt entry a TextAsset, a .prefab entry may list components to add).
 using System;
 using System.Collections.Generic;
 using System.IO;
