@@ -235,6 +235,7 @@ public class PrologueScene : MonoBehaviour
 						Dialog.dlg_Wait(true);
 						// update user info from server
 						UserData.Instance.Init();
+						UserData.Instance.mbGuestMode = false;
 
 						WSNetworkManager.Instance.StartGetUserInfo();
 					}

@@ -191,6 +191,10 @@ public class PlayTests
 			g.Run("tap " + Popup + " BTN_Confirm");
 			Assert.True(g.ToLoginButtons());
 			Assert.Equal(0, Application.loadedLevel);
+			FB.User = "fb9|Gus|";
+			Assert.True(g.FacebookToLobby());
+			Assert.False(UserData.Instance.mbGuestMode);
+			Assert.Equal("fb9", UserData.Instance.GetAuthInfo(1).AuthID);
 		}
 	}
 }
