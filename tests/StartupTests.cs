@@ -33,6 +33,20 @@ public class StartupTests
 	}
 
 	[Fact]
+	public void AFacebookIdOwnedByAnotherUserMovesThisDeviceToThatUser()
+	{
+		using (GameDriver g = new GameDriver("fb5|Eve|", device: "phone"))
+		{
+			Assert.True(g.FacebookToLobby());
+			int owner = WSNetworkManager.Instance.UserID;
+			g.Relogin("fb5|Eve|", "", "tablet");
+			Assert.True(g.FacebookToLobby());
+			Assert.Equal(owner, WSNetworkManager.Instance.UserID);
+			Assert.Equal("fb5", UserData.Instance.GetAuthInfo(1).AuthID);
+		}
+	}
+
+	[Fact]
 	public void AVersionThatIsNotCurrentStopsAtTheUpdatePopup()
 	{
 		using (GameDriver g = new GameDriver(setUp: s => s.CurrentVersion = "9.9.9"))
