@@ -28,8 +28,9 @@ public class PlayTests
 
 	static string Sprite(GameDriver g, string path) { return g.Find(path).GetComponent<UISprite>().spriteName; }
 
-	// Lobby -> stage map -> Start (the selected stage) -> the first witch -> the play's help tip closed.
-	static void StartStage(GameDriver g)
+	// Lobby -> stage map -> Start (the selected stage) -> the first witch -> the play's help tip closed. True when the
+	// tip froze the play while it showed.
+	static bool StartStage(GameDriver g)
 	{
 		g.Run("tap " + GameDriver.LobbyPath + " OnGameStart");
 		g.Run("tap " + Map + " OnStartGame");
@@ -37,8 +38,10 @@ public class PlayTests
 		g.Run("tap " + Choice + "/mWitchSlots0/mWitchSlotPrefab(Clone) OnChoiceWitch");
 		// The play's help tip (first play only) pauses the game until it is closed.
 		Assert.True(g.Until(() => g.Find(Hud) != null || g.Find("1_MainObject/dlg_HelpTip(Clone)") != null, 300));
+		bool frozen = WSGameManager.Instance.FreezeMode;
 		g.Run("tap 1_MainObject/dlg_HelpTip(Clone) OnExitDlg");
 		Assert.True(g.Until(() => g.Find(Hud) != null, 300));
+		return frozen;
 	}
 
 	static bool Play(GameDriver g, Func<bool> done, string mode = "aim", int max = 8000)
@@ -177,6 +180,28 @@ public class PlayTests
 				g.Run("tap " + Popup + " BTN_Confirm");
 				Assert.True(g.Until(g.InLobby));
 			}
+		}
+	}
+
+	[Fact]
+	public void ThePlaysFirstTipFreezesItAndThePauseDialogsSettingsScaleTheDrag()
+	{
+		using (GameDriver g = Guest())
+		{
+			Assert.True(StartStage(g));
+			Assert.False(WSGameManager.Instance.FreezeMode);
+			string small = "1_MainObject/dlg_GameSettingSmall(Clone)";
+			g.Run("tap " + Hud + " OnPause");
+			g.Run("tap " + Result + " OnGameSetting");
+			Assert.Equal("1.5x", g.Text(small + "/mLabelControl"));
+			g.Run("tap " + small + " BTN_Control");
+			Assert.Equal("2x", g.Text(small + "/mLabelControl"));
+			g.Run("tap " + small + " OnDestroy");
+			g.Run("tap " + Result + " OnExitDlg");
+			Transform witch = WSGameManager.Instance.mPlayerBehaviour.transform;
+			float y = witch.localPosition.y;
+			g.Run("drag 0 30");
+			Assert.Equal(y + 60f, witch.localPosition.y, 1f);
 		}
 	}
 
