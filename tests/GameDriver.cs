@@ -43,6 +43,17 @@ public sealed class GameDriver : IDisposable
 		return output.ToString();
 	}
 
+	/// <summary>What the game and the stand-ins (the Android side among them) print while the action runs.</summary>
+	public static string Logged(Action action)
+	{
+		System.IO.TextWriter console = Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		Console.SetOut(log);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
 	public GameObject Find(string path) { return Engine.FindPath(path); }
 
 	public string Text(string path) { return Find(path).GetComponent<UILabel>().text; }

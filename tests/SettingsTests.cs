@@ -10,30 +10,13 @@ public class SettingsTests
 		Popup = "1_MainObject/dlg_Popup(Clone)", Top = "1_MainObject/ETCObject/dlg_TopMenu(Clone)",
 		Notice = "1_MainObject/WebViewObject";
 
-	// What the Android stand-in (and everything else) logs while the action runs.
-	static string Logged(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return log.ToString();
-	}
-
-	static GameDriver Settings()
-	{
-		GameDriver g = new GameDriver();
-		Assert.True(g.GuestToLobby());
-		g.Run("tap " + GameDriver.LobbyPath + " OnGameSetting");
-		return g;
-	}
-
 	[Fact]
 	public void MusicOffMutesThePlayingLobbyMusicAndOnUnmutesIt()
 	{
-		using (GameDriver g = Settings())
+		using (GameDriver g = new GameDriver())
 		{
+			Assert.True(g.GuestToLobby());
+			g.Run("tap " + GameDriver.LobbyPath + " OnGameSetting");
 			AudioSource music = GameObject.Find("04_SoundManager").GetComponents<AudioSource>()[0];
 			Assert.True(music.isPlaying && !music.mute);
 			g.Run("tap " + Setting + " BTN_BGM");
@@ -71,19 +54,19 @@ public class SettingsTests
 	{
 		using (GameDriver g = new GameDriver())
 		{
-			string log = Logged(() => Assert.True(g.GuestToLobby()));
+			string log = GameDriver.Logged(() => Assert.True(g.GuestToLobby()));
 			Assert.Contains(".SendUnityRegisterID()", log);
 			Assert.Contains(".Register(1)", log);
 			g.Run("tap " + GameDriver.LobbyPath + " OnGameSetting");
 			// The alarm switch is a checkbox that also tells the dialog; the dialog's OK closes it.
-			log = Logged(() =>
+			log = GameDriver.Logged(() =>
 			{
 				g.Run("tap " + Setting + "/m_CheckBoxMessage OnClick");
 				g.Run("tap " + Setting + " BTN_MSGARRIVE");
 			});
 			Assert.Equal("OFF", g.Text(Setting + "/mLabelMessage"));
 			Assert.DoesNotContain(".Register(", log);
-			Assert.Contains(".Register(0)", Logged(() => g.Run("tap " + Setting + " OnDestroy")));
+			Assert.Contains(".Register(0)", GameDriver.Logged(() => g.Run("tap " + Setting + " OnDestroy")));
 			Assert.Null(g.Find(Setting));
 			Assert.Equal(0, PlayerPrefs.GetInt("OptionMSGAlarm"));
 		}
@@ -176,7 +159,7 @@ public class SettingsTests
 			// The scene's review buttons: decline records the choice only.
 			g.Run("tap 1_MainObject OnRejectReview");
 			Assert.Equal(1, PlayerPrefs.GetInt("Review"));
-			Assert.Contains(".OpenReview()", Logged(() => g.Run("tap 1_MainObject OnReview")));
+			Assert.Contains(".OpenReview()", GameDriver.Logged(() => g.Run("tap 1_MainObject OnReview")));
 			Assert.True(g.Until(() => g.Find(Popup) != null, 60));
 			Assert.Equal("Thanks for the review! Reward received.", g.Text(Popup + "/txt_Content"));
 			Assert.True(g.Until(() => g.Text(Top + "/mCoinLabel") == "25", 60));

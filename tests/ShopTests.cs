@@ -119,18 +119,14 @@ public class ShopTests
 		using (GameDriver g = Lobby())
 		{
 			g.Run("tap " + Top + " OnAddCash");
-			System.IO.TextWriter console = System.Console.Out;
-			System.IO.StringWriter log = new System.IO.StringWriter();
-			System.Console.SetOut(log);
-			try
+			string log = GameDriver.Logged(() =>
 			{
 				g.Run("tap " + Cash + " BTN_BUY " + Cash + "/Item_Box_0");
 				g.Run("frames 60");
 				g.Run("tap " + Cash + " BTN_BUY " + Cash + "/Item_Box_1");
-			}
-			finally { System.Console.SetOut(console); }
-			Assert.Contains(".BuyItem(coin01)", log.ToString());
-			Assert.Contains(".BuyItem(coin02)", log.ToString());
+			});
+			Assert.Contains(".BuyItem(coin01)", log);
+			Assert.Contains(".BuyItem(coin02)", log);
 			Assert.Equal("10", g.Text(Cash + "/txt/txt_Cash"));
 
 			// what the Android side sends NativeManager for the paid coin02 order: order id, token, time (ms), product

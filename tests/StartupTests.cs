@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -59,12 +57,7 @@ public class StartupTests
 			Assert.Equal(0, WSNetworkManager.Instance.UserID);
 			Assert.Equal(WSConstantsTable.sStrPrlogueNeedUpdate_en, g.Text(popup + "/txt_Content"));
 
-			TextWriter console = Console.Out;
-			StringWriter printed = new StringWriter();
-			Console.SetOut(printed);
-			try { g.Run("tap " + popup + " BTN_Confirm"); }
-			finally { Console.SetOut(console); }
-			Assert.Contains("OpenURL: https://play.google.com/", printed.ToString());
+			Assert.Contains("OpenURL: https://play.google.com/", GameDriver.Logged(() => g.Run("tap " + popup + " BTN_Confirm")));
 		}
 	}
 
