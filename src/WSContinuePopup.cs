@@ -85,7 +85,7 @@ public class WSContinuePopup : MonoBehaviour
 	{
 		if(DataManager.GetITEMData(2000).BUY_STARCOIN <= UserData.Instance.mUserInfoData.Cash)
 		{
-			// Wait indicator stays up until the server replies; it is only cleared on success.
+			// Wait indicator stays up until the server replies; every answer closes it.
 			Dialog.dlg_Wait(true);
 			
 			WSNetworkManager.Instance.ContinueUserPlayStage(UserData.Instance.mUserPlayStageID, OnResultContinueUserPlayStage);
@@ -102,6 +102,7 @@ public class WSContinuePopup : MonoBehaviour
 		// The callback may be shared, so only replies for this method are handled.
 		if ("ContinueUserPlayStage" == method)
         {
+			Dialog.dlg_Wait(false);
 			Debug.Log("dbgLog//////// ContinueUserPlayStage - err : " + err);
             if (err == eWSNETERROR.WSNE_OK)
             {

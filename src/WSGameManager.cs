@@ -84,6 +84,8 @@ public class WSGameManager : MonoBehaviour
 	public Table.BOSS_CREATE mMiddleBossCreate;
 	private bool mBossMonsterCreated;
 	private bool mSubBossMonsterCreated;
+	// From the boss threshold to the boss title; a witch chosen meanwhile goes back to awaiting the boss.
+	private bool mbBossAwaited;
 	
 	private static WSGameManager mInst = null;
 	public static WSGameManager Instance
@@ -175,6 +177,7 @@ public class WSGameManager : MonoBehaviour
 						mMonsterManager.StopCreateMonster = true;
 					}
 					mGamePlayState = eGAMEPLAYSTATE.GPS_LoadingBoss;
+					mbBossAwaited = true;
 					WSSoundManager.Instance.StopBGM(2.0f);
 				}
 			}
@@ -437,14 +440,14 @@ public class WSGameManager : MonoBehaviour
 				if(WSResourceManager.Instance.IsLoaded)
 				{
 					// The stage title is shown only once. Witches selected after a death go
-					// straight back to playing.
+					// back to playing, or to waiting for the boss.
 					if(!mbShowTitle)
 					{
 						mGamePlayState = eGAMEPLAYSTATE.GPS_ShowTitle;
 					}
 					else
 					{
-						mGamePlayState = eGAMEPLAYSTATE.GPS_Playing;
+						mGamePlayState = mbBossAwaited ? eGAMEPLAYSTATE.GPS_LoadingBoss : eGAMEPLAYSTATE.GPS_Playing;
 					}
                     // The character is spawned in the same frame the state changes, so ShowTitle
                     // or Playing runs with the player already present.
@@ -498,6 +501,7 @@ public class WSGameManager : MonoBehaviour
 					tween.onFinished = OnFinishBossTitle;
 					
 					mGamePlayState = eGAMEPLAYSTATE.GPS_TitleBoss;
+					mbBossAwaited = false;
 					
 					WSSoundManager.Instance.PlayBGMFromResourceManager("BGM_BOSS01", true);
 				}

@@ -97,6 +97,12 @@ public class WSMiddleBossMonBehaviour : MonoBehaviour {
 		// for one.
 		if( null == WSGameManager.Instance.mPlayerBehaviour ) return;
 
+		// The countdown runs from the first arrival and stops at zero; the boss then leaves.
+		if( !mStopCountDown )
+		{
+			mTimeCountdown = Mathf.Max(0.0f, mTimeCountdown - Time.deltaTime);
+		}
+
 		Vector3	thisPosition = gameObject.transform.localPosition;
 
 		if( eWSBOSSSTATE.BOSSSTATE_DESTROYING == mBossState )
@@ -142,6 +148,13 @@ public class WSMiddleBossMonBehaviour : MonoBehaviour {
 					mStopCountDown = false;
 				}
 			}
+		}
+		else if( ( eWSBOSSSTATE.BOSSSTATE_WAIT == mBossState ) && ( 0.0f >= mTimeCountdown ) )
+		{
+			// Out of time: a negative speed along the left direction takes it right, past x = 700.
+			mBossState = eWSBOSSSTATE.BOSSSTATE_GOAWAY;
+			mMoveToPosX = 700.0f;
+			mMoveSpeed = -120.0f;
 		}
 		else if( eWSBOSSSTATE.BOSSSTATE_WAIT == mBossState )
 		{
@@ -422,6 +435,10 @@ public class WSMiddleBossMonBehaviour : MonoBehaviour {
 			if( thisPosition.x > mMoveToPosX )
 			{
 				mBossState = eWSBOSSSTATE.BOSSSTATE_NONE;
+				if( null != OnDestroyPub )
+				{
+					OnDestroyPub();
+				}
 				DestroyImmediate( gameObject );
 			}
 		}

@@ -55,7 +55,8 @@ public class PlayTests
 			Transform next = null;
 			foreach (Transform t in gm.mMobRoot)
 				if (t.gameObject.activeSelf && t.localPosition.x > w.x && (next == null || t.localPosition.x < next.localPosition.x)) next = t;
-			WSBossMonBehaviour[] boss = gm.mMobRoot.GetComponentsInChildren<WSBossMonBehaviour>();
+			Component[] boss = gm.mMobRoot.GetComponentsInChildren<WSBossMonBehaviour>();
+			if (boss.Length == 0) boss = gm.mMobRoot.GetComponentsInChildren<WSMiddleBossMonBehaviour>();
 			if (mode == "dodge" && boss.Length > 0)
 			{
 				float y = boss[0].transform.localPosition.y;
@@ -144,6 +145,7 @@ public class PlayTests
 			g.Run("tap " + Result + " OnGameContinue");
 			g.Run("tap 1_MainObject/dlg_ContinuePopup(Clone) OnOK");	// the server has no cash left
 			Assert.True(g.Until(() => g.Find(Popup) != null, 30));
+			Assert.True(g.Idle());
 			Assert.Equal(DataManager.GetStringNameTable(46), g.Text(Popup + "/txt_Content"));
 			g.Run("tap " + Popup + " BTN_Confirm");
 			Assert.NotNull(g.Find("1_MainObject/dlg_Cash_Shop(Clone)"));
@@ -153,6 +155,30 @@ public class PlayTests
 			Assert.True(g.Until(g.InLobby));
 			Assert.Equal(new[] { (1000 + int.Parse(coins)).ToString(), "0" },
 				new[] { g.Text(GameDriver.LobbyPath + "/mGoldLabel"), g.Text(GameDriver.LobbyPath + "/mCashLabel") });
+		}
+	}
+
+	[Fact]
+	public void AWitchWhoDiesBetweenTheBossThresholdAndItsTitleIsFollowedByTheBossAfterTheNextWitch()
+	{
+		using (GameDriver g = Guest(cash: 5, potions: 1))
+		{
+			StartStage(g);
+			WSGameManager gm = WSGameManager.Instance;
+			bool title = false;
+			// Worn down to 60 HP, on to the boss threshold dodging the middle boss, then onto the monsters until she dies.
+			Assert.True(Play(g, () => int.Parse(g.Text(Hud + "/mHPLabel")) is > 0 and <= 60, "ram"));
+			Assert.True(Play(g, () => gm.BossPoint >= gm.mBossCreate.CODITION_POINT, "dodge"));
+			Assert.True(Play(g, () => (title |= g.Find("1_MainObject/dlg_BossTitle(Clone)") != null) || g.Find(Result) != null, "ram"));
+			Assert.False(title);
+			g.Run("tap " + Result + " OnGameContinue");
+			g.Run("tap 1_MainObject/dlg_ContinuePopup(Clone) OnOK");
+			Assert.True(g.Until(() => g.Find(Choice + "/mWitchSlots0/mWitchSlotPrefab(Clone)") != null, 30));
+			g.Run("tap " + Choice + "/mWitchSlots0/mWitchSlotPrefab(Clone) OnChoiceWitch");
+			// She keeps to the top edge, out of the monsters' way, so no kill runs the boss check again.
+			Assert.True(g.Until(() => gm.mPlayerBehaviour != null, 30));
+			g.Run("drag 0 1000");
+			Assert.True(g.Until(() => g.Find("1_MainObject/dlg_BossTitle(Clone)") != null, 3000));
 		}
 	}
 
@@ -206,12 +232,21 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void AGuestWhoseBossEscapesIsSentBackToTheLogin()
+	public void ADodgedMiddleBossLeavesForTheBossAndAGuestWhoseBossEscapesIsSentBackToTheLogin()
 	{
 		using (GameDriver g = Guest(potions: 10))
 		{
 			StartStage(g);
-			Assert.True(Play(g, () => g.Find(Popup) != null, "dodge"));
+			float middleX = 0f;
+			bool titleAfterMiddle = false;
+			Assert.True(Play(g, () =>
+			{
+				WSMiddleBossMonBehaviour[] middle = WSGameManager.Instance.mMobRoot.GetComponentsInChildren<WSMiddleBossMonBehaviour>();
+				if (middle.Length > 0) middleX = middle[0].transform.localPosition.x;
+				titleAfterMiddle |= middleX > 0f && middle.Length == 0 && g.Find("1_MainObject/dlg_BossTitle(Clone)") != null;
+				return g.Find(Popup) != null;
+			}, "dodge", 12000));
+			Assert.True(middleX > 600f && titleAfterMiddle);	// it left to the right, not killed where it stood
 			Assert.Equal(DataManager.GetStringDescTable(93), g.Text(Popup + "/txt_Content"));
 			g.Run("tap " + Popup + " BTN_Confirm");
 			Assert.True(g.ToLoginButtons());
