@@ -368,9 +368,7 @@ public class PrologueScene : MonoBehaviour
 	
 	void GetFacebookData()
 	{
-		// Only "name" is requested in fields, so mDic["email"] below can come back empty even with
-		// the email permission.
-		FB.API("/"+FB.UserId+"?fields=name", Facebook.HttpMethod.GET, OnGetFacebookData);		
+		FB.API("/"+FB.UserId+"?fields=name,email", Facebook.HttpMethod.GET, OnGetFacebookData);		
 	}
 	
 	void OnGetFacebookData(FBResult result)
@@ -486,6 +484,7 @@ public class PrologueScene : MonoBehaviour
 			mState = ePrologueState.PS_WAITLOGINFACEBOOK;
 			mTitleBehaviour.mbLoginFacebook = false;
 			mStartUserInfo = false;
+			Dialog.dlg_Wait(false);
 			Debug.Log("nmkLog /////ErrorResponse"+result.Error);
 		}
 		else if (!FB.IsLoggedIn)
@@ -493,6 +492,7 @@ public class PrologueScene : MonoBehaviour
 			mTitleBehaviour.mbLoginFacebook = false;
 			mStartUserInfo = false;
 			mState = ePrologueState.PS_WAITLOGINFACEBOOK;
+			Dialog.dlg_Wait(false);
 			Debug.Log("nmkLog /////Login cancelled by Player, FB.IsLoggedIn = "+FB.IsLoggedIn);
 		}else
 		{

@@ -19,7 +19,7 @@ public class dlg_WebView : MonoBehaviour {
 		// (20+50)*2 = 140 pixels.
 		float scale = Screen.width / 800f ;
 
-		webViewObject.SetMargins(20, 20, (int)((20+50)*scale), 20);
+		webViewObject.SetMargins(20, (int)((20+50)*scale), 20, 20);
 		webViewObject.LoadURL(Url);
 		webViewObject.SetVisibility(true);
 

@@ -139,6 +139,7 @@ public class SettingsTests
 			WebViewObject view = g.Find(Notice).GetComponents<WebViewObject>()[0];
 			Assert.Equal("http://notice.example/gameNotice/ssNotice.html", view.Url);
 			Assert.True(view.Visible);
+			Assert.Equal(new[] { 20, 70, 20, 20 }, new[] { view.MarginLeft, view.MarginTop, view.MarginRight, view.MarginBottom });	// room for the close bar on top
 			g.Run("tap " + Notice + " BTN_Close");
 			Assert.Null(g.Find(Notice));
 

@@ -17,15 +17,20 @@ public class StartupTests
 	}
 
 	[Fact]
-	public void FacebookStartUpStoresTheAuthEntryOnTheServer()
+	public void AFailedFacebookLoginClosesItsWaitAndARetryStoresTheAuthEntryWithTheEmailOnTheServer()
 	{
-		using (GameDriver g = new GameDriver("fb100|Ann|ann@example.com"))
+		using (GameDriver g = new GameDriver())
 		{
+			g.Run("frames 300");	// the title's login buttons
+			g.Run("tap " + GameDriver.TitlePath + " OnLoginFacebook");
+			Assert.Contains("no identity set", GameDriver.Logged(() => g.Run("frames 30")));
+			Assert.True(g.Idle());
+			FB.User = "fb100|Ann|ann@example.com";
 			Assert.True(g.FacebookToLobby());
 			WSNetGetUserAuthListData[] rows = null;
 			WSNetworkManager.Instance.GetUserAuthListByID(WSNetworkManager.Instance.UserID, (m, p, e) => rows = p as WSNetGetUserAuthListData[]);
 			Assert.True(g.Until(() => rows != null));
-			Assert.Contains(rows, r => r.AuthType == 1 && r.AuthID == "fb100" && r.AuthNick == "Ann");
+			Assert.Contains(rows, r => r.AuthType == 1 && r.AuthID == "fb100" && r.AuthNick == "Ann" && r.AuthEmail == "ann@example.com");
 			Assert.False(UserData.Instance.mbGuestMode);
 		}
 	}

@@ -159,4 +159,23 @@ public class WitchPetTests
 			Assert.Equal("Pet_Pet01", g.Find("1_MainObject/ETCObject/dlg_SelectStage(Clone)/mSpritePets0").GetComponent<UISprite>().spriteName);
 		}
 	}
+
+	[Fact]
+	public void EachSlotShowsOnlyItsPetAndAReturnedPetLeavesItsSlotEmpty()
+	{
+		using (GameDriver g = Lobby(501, 2))
+		{
+			Hatch(g);
+			Hatch(g);
+			foreach (string pet in new[] { "Pet001", "Pet002" })
+			{
+				g.Run("tap " + Pets + "/mGrid/" + pet + " OnPetSelected");
+				Send(g, Explain, "OnUsePet");
+			}
+			Assert.Single(g.Find(Pets + "/mUsePetSlots0").GetComponentsInChildren<WSUsePetSlot>());
+			Send(g, Pets + "/mUsePetSlots0/UsePet(Clone)", "OnClickUnusePet");
+			Send(g, Pets + "/mUsePetSlots1/UsePet(Clone)", "OnClickUnusePet");
+			Assert.Empty(g.Find(Pets).GetComponentsInChildren<WSUsePetSlot>());
+		}
+	}
 }

@@ -162,7 +162,7 @@ namespace UnityEngine
 			return mLoaded[entry.Key] = o;
 		}
 
-		static GameObject Prefab(string name, byte[] data)
+		internal static GameObject Prefab(string name, byte[] data)
 		{
 			var g = Engine.MakePlaceholder(name, null, true);
 			foreach (var raw in Encoding.UTF8.GetString(data).Split('\n'))
@@ -173,7 +173,7 @@ namespace UnityEngine
 				var target = bar < 0 ? g : g.transform.FindChild(line.Substring(0, bar)).gameObject;
 				var typeName = line.Substring(bar + 1).Trim();
 				var type = FindType(typeName);
-				if (type == null) Debug.LogError("AssetBundle prefab " + name + ": unknown type " + typeName);
+				if (type == null) Debug.LogError("Prefab " + name + ": unknown type " + typeName);
 				else target.GetComponent(type);
 			}
 			return g;

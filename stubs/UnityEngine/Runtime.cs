@@ -93,8 +93,9 @@ namespace UnityEngine
 		}
 	}
 
-	// The file under Engine.ResourcesPath (a TextAsset for .bytes/.txt), otherwise a blank placeholder of the
-	// asked type (a placeholder prefab when no type is asked). The same path gives the same asset.
+	// The file under Engine.ResourcesPath (a TextAsset for .bytes/.txt, a prefab for a .prefab component list as in an
+	// AssetBundle), otherwise a blank placeholder of the asked type (a placeholder prefab when no type is asked). The
+	// same path gives the same asset.
 	public static class Resources
 	{
 		internal static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>();
@@ -110,6 +111,8 @@ namespace UnityEngine
 			var ext = Path.GetExtension(file ?? "").ToLowerInvariant();
 			if ((ext == ".bytes" || ext == ".txt") && (type == null || type.IsAssignableFrom(typeof(TextAsset))))
 				o = new TextAsset(File.ReadAllBytes(file)) { name = name };
+			else if (ext == ".prefab" && (type == null || type.IsAssignableFrom(typeof(GameObject))))
+				o = AssetBundle.Prefab(name, File.ReadAllBytes(file));
 			else o = Engine.Blank(type, name);
 			return sCache[key] = o;
 		}
