@@ -17,6 +17,7 @@ public static class Program
 		server.Start();
 		string at = "127.0.0.1:" + server.Port;
 		Engine.HostMap = "api.game.example=" + at + ";assets.game.example=" + at;
+		Console.Error.WriteLine("Server stand-in at " + at + "; another host joins it with WS_HOSTMAP=\"" + Engine.HostMap + "\"");
 		return server;
 	}
 

@@ -131,6 +131,7 @@ public class ShopTests
 
 			// what the Android side sends NativeManager for the paid coin02 order: order id, token, time (ms), product
 			string paid = "GPA.1234-5678,token-1,1700000000123,coin02";
+			g.Server.MarkPaid("GPA.1234-5678", "coin02");	// the store took the payment
 			GameObject.Find("NativeManager").SendMessage("PurchaseOK", paid);
 			Assert.True(g.Until(() => g.Text(Cash + "/txt/txt_Cash") == "42"));
 			GameObject.Find("NativeManager").SendMessage("PurchaseOK", paid);

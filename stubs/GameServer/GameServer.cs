@@ -24,7 +24,8 @@ public partial class GameServer : IDisposable
 	public const int RC_OK = 0, RC_BAD_REQUEST = 1000, RC_NEED_UPDATE = 2001, RC_VERSION_CURRENT = 2002, RC_ALREADY = 2003,
 		RC_REPEATED = 2004, RC_NOT_ENOUGH = 2006, RC_NOT_FOUND = 2007, RC_NOT_ALLOWED = 2008, RC_AUTH_USER_TRANS = 2010;
 	// ITEM_SHOP.PAY_TYPE and TARGET_TYPE (as the table's shop sheet has them): 1 star coin (cash), 2 gold. Any other
-	// pay type (0) is a store purchase, paid only by a wallet record the client reported (RecordUserWallet).
+	// pay type (0) is a store purchase, paid only by a wallet record of its product the client reported (RecordUserWallet,
+	// accepted only for an order the store marked paid: MarkPaid).
 	public const int TYPE_CASH = 1, TYPE_GOLD = 2;
 
 	// Settings; read when a user is made or a call is answered.
@@ -187,11 +188,11 @@ public partial class GameServer : IDisposable
 		mMaxStage = mStage.Length > 0 ? mStage.Max(s => s.STAGEID) : 1;
 	}
 
-	/// <summary>The row with the id, else row 1, else null (the client's getters fall back to row 1 too).</summary>
-	static T Row<T>(T[] rows, Func<T, bool> match, Func<T, int> id) where T : class
+	/// <summary>The row with the id, else null (an unknown id is answered RC_NOT_FOUND).</summary>
+	static T Row<T>(T[] rows, Func<T, bool> match) where T : class
 	{
-		return rows.FirstOrDefault(match) ?? rows.FirstOrDefault(r => id(r) == 1);
+		return rows.FirstOrDefault(match);
 	}
-	ITEM ItemRow(int id) { return Row(mItem, r => r.ID == id, r => r.ID); }
-	PET PetRow(int id) { return Row(mPet, r => r.ID == id, r => r.ID); }
+	ITEM ItemRow(int id) { return Row(mItem, r => r.ID == id); }
+	PET PetRow(int id) { return Row(mPet, r => r.ID == id); }
 }

@@ -14,7 +14,8 @@ public partial class GameServer
 	{
 		public int ID, ULevel = 1, ScoreTotal, ActLevel = 1, ActStage, GameMoney, Cash, HatCount, InviteCount, NotHat;
 		[JsonIgnore] public bool Reviewed;
-		[JsonIgnore] public int PendingTrans, Wallets, Hatched;
+		[JsonIgnore] public int PendingTrans, Hatched;
+		[JsonIgnore] public List<string> Wallets = new List<string>();	// the products of recorded paid orders
 	}
 	class Witch { public int ID, UserID, CharacterID, AttackLevel = 1, HPLevel = 1; }
 	class Item { public int ID, UserID, ItemNo, ItemID, ItemCount; }
@@ -37,6 +38,11 @@ public partial class GameServer
 	readonly List<Play> mPlays = new List<Play>(), mPlayStages = new List<Play>();
 	readonly Dictionary<string, DateTime> mHatsSent = new Dictionary<string, DateTime>();
 	readonly HashSet<string> mOrders = new HashSet<string>();
+	readonly Dictionary<string, string> mPaid = new Dictionary<string, string>();
+
+	/// <summary>The app store's part (a billing service, not rebuilt): the store took payment for the order of that
+	/// product. Only a test's own call marks an order; nothing in the host, its commands or settings does.</summary>
+	public void MarkPaid(string orderID, string product) { lock (mLock) mPaid[orderID] = product; }
 	int mNextID = 1;
 	NameValueCollection mForm;
 
@@ -114,15 +120,19 @@ public partial class GameServer
 				u.Cash += ReviewRewardCash;
 				return R(RC_OK, ReviewRewardCash);
 			case "RecordUserWallet":
-				if (S("orderID").Length == 0 || !mOrders.Add(S("orderID"))) return R(RC_ALREADY);
-				u.Wallets++;
+			{
+				string product;
+				if (!mPaid.TryGetValue(S("orderID"), out product)) return R(RC_NOT_ALLOWED);	// the store has it unpaid
+				if (!mOrders.Add(S("orderID"))) return R(RC_ALREADY);
+				u.Wallets.Add(product);
 				return R(RC_OK, mOrders.Count + "," + S("orderID"));
+			}
 			case "DoUserBuy":
 			{
 				int id = I("itemShopID");
 				if (!mShop.Any(s => s.ID == id)) return R(RC_NOT_FOUND);
 				ITEM_SHOP shop = mShop.First(s => s.ID == id);
-				if (!Pay(u, shop.PAY_TYPE, shop.PAY_TYPE == TYPE_GOLD ? shop.PAY_AMOUNT : 0, shop.PAY_TYPE == TYPE_CASH ? shop.PAY_AMOUNT : 0))
+				if (!Pay(u, shop.PAY_TYPE, shop.PAY_TYPE == TYPE_GOLD ? shop.PAY_AMOUNT : 0, shop.PAY_TYPE == TYPE_CASH ? shop.PAY_AMOUNT : 0, shop.BUY_CODE))
 					return R(RC_NOT_ENOUGH);
 				if (shop.TARGET_TYPE == TYPE_GOLD) u.GameMoney += shop.BUY_AMOUNT + shop.BONUS_AMOUNT;
 				else if (shop.TARGET_TYPE == TYPE_CASH) u.Cash += shop.BUY_AMOUNT + shop.BONUS_AMOUNT;
@@ -167,8 +177,8 @@ public partial class GameServer
 				if (w == null) return R(RC_NOT_FOUND);
 				if (level != (attack ? w.AttackLevel : w.HPLevel) + 1 || level > MaxWitchLevel) return R(RC_NOT_ALLOWED);
 				bool paid = attack
-					? Pay(Row(mCharLevel, r => r.CHARACTERID == w.CharacterID && r.LEVEL == level, r => r.ID), u)
-					: Pay(Row(mCharHP, r => r.CHARACTERID == w.CharacterID && r.LEVEL == level, r => r.ID), u);
+					? Pay(Row(mCharLevel, r => r.CHARACTERID == w.CharacterID && r.LEVEL == level), u)
+					: Pay(Row(mCharHP, r => r.CHARACTERID == w.CharacterID && r.LEVEL == level), u);
 				if (!paid) return R(RC_NOT_ENOUGH);
 				if (attack) w.AttackLevel = level; else w.HPLevel = level;
 				return R(RC_OK, level);
@@ -341,7 +351,7 @@ public partial class GameServer
 	/// items' BUY_GOLD and BUY_STARCOIN prices (as the compose popup shows).</summary>
 	object Compose(User u, bool byGold)
 	{
-		COMPOSE c = Row(mCompose, r => r.ID == I("composeID"), r => r.ID);
+		COMPOSE c = Row(mCompose, r => r.ID == I("composeID"));
 		if (c == null) return R(RC_NOT_FOUND);
 		var need = new[] { new[] { c.MATERIAL01, c.COUNT01 }, new[] { c.MATERIAL02, c.COUNT02 }, new[] { c.MATERIAL03, c.COUNT03 },
 			new[] { c.MATERIAL04, c.COUNT04 } }.Where(m => m[0] > 0 && m[1] > 0).ToList();
@@ -437,15 +447,10 @@ public partial class GameServer
 	bool Pay(CHARACTER_HP row, User u) { return row == null || Take(u, row.ITEM, row.AMOUNT); }
 
 	/// <summary>Pays gold and cash together, or a store purchase (any other pay type) with one reported wallet
-	/// record; false, paying nothing, when that does not cover it.</summary>
-	bool Pay(User u, int payType, int gold, int cash)
+	/// record of that product; false, paying nothing, when that does not cover it.</summary>
+	bool Pay(User u, int payType, int gold, int cash, string product = null)
 	{
-		if (payType != TYPE_GOLD && payType != TYPE_CASH)
-		{
-			if (u.Wallets <= 0) return false;
-			u.Wallets--;
-			return true;
-		}
+		if (payType != TYPE_GOLD && payType != TYPE_CASH) return u.Wallets.Remove(product);
 		if (u.GameMoney < gold || u.Cash < cash) return false;
 		u.GameMoney -= gold;
 		u.Cash -= cash;

@@ -50,16 +50,25 @@ namespace UnityEngine
 		public static void RegisterScene(int index, Action build) { sScenes[index] = build; }
 		public static void Post(Action a) { lock (sPosted) sPosted.Add(a); }
 		public static GameObject[] RootObjects { get { return sObjects.FindAll(g => !g.mDead && g.transform.mParent == null).ToArray(); } }
+		// A path from a root object; "name#N" is the Nth (from 0) of the children so named.
 		public static GameObject FindPath(string path)
 		{
-			var parts = path.Trim('/').Split(new[] { '/' }, 2);
+			var parts = path.Trim('/').Split('/');
 			foreach (var g in RootObjects)
 			{
 				if (g.name != parts[0]) continue;
-				var t = parts.Length == 1 ? g.transform : g.transform.Walk(parts[1], false);
+				var t = g.transform;
+				for (int i = 1; i < parts.Length && t != null; i++) t = parts[i].Length == 0 ? t : Nth(t, parts[i]);
 				if (t != null) return t.gameObject;
 			}
 			return null;
+		}
+		static Transform Nth(Transform t, string part)
+		{
+			int n, hash = part.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(part.Substring(hash + 1), out n)) part = part.Substring(0, hash); else n = 0;
+			var named = t.mChildren.FindAll(c => !c.mDead && c.mGO.name == part);
+			return n < named.Count ? named[n] : null;
 		}
 		public static GameObject CreatePlaceholder(string name) { return MakePlaceholder(name, null); }
 
