@@ -86,13 +86,32 @@ public class GameScene : MonoBehaviour
             //
             if (eWSNETERROR.WSNE_WWWERROR == err)
             {
+                RetryRequest(method);
             }
 
             // 예외 에러나면
             //
             if (eWSNETERROR.WSNE_EXCEPTION == err)
             {
+                RetryRequest(method);
             }
+        }
+    }
+
+    /// <summary>
+    /// A failed stage start or end is sent again, at most MaxRetry times in a row (WSGameManager's own
+    /// callback has already told the player of the error and still waits for this answer).
+    /// </summary>
+    const int MaxRetry = 3;
+    void RetryRequest(string method)
+    {
+        if ("StartUserPlayStage" == method && mReqAmt_StartUserPlayStage++ < MaxRetry)
+        {
+            OnRetryStartUserPlayStage();
+        }
+        else if ("EndUserPlayStage" == method && mReqAmt_EndUserPlayStage++ < MaxRetry)
+        {
+            OnRetryEndUserPlayStage();
         }
     }
 
@@ -100,12 +119,12 @@ public class GameScene : MonoBehaviour
     //
     void OnRetryStartUserPlayStage()
     {
-
+        WSGameManager.Instance.RequestStartUserPlayStage();
     }
 
     void OnRetryEndUserPlayStage()
     {
-
+        WSGameManager.Instance.RequestEndUserPlayStage();
     }
 
     void OnRetryEndUserPlay()

@@ -175,6 +175,7 @@ public class PrologueScene : MonoBehaviour
 		case ePrologueState.PS_UPDATINGRESOURCE:
 			if (WSResourceManager.Instance.IsDownloaded == true)
 			{
+				WSResourceManager.Instance.onDownloadResurcePub -= new OnReceiveNetResult(this.OnNetworkCallback);
 				WSResourceManager.Instance.LoadTableData();
 				mState = ePrologueState.PS_LOADINGTABLEDATA;
 				if (mTitleBehaviour)
@@ -509,10 +510,12 @@ public class PrologueScene : MonoBehaviour
 		if (err == eWSNETERROR.WSNE_EXCEPTION)
 		{
 			Debug.Log ("nmkLog///// WSNE_EXCEPTION : " + param);
+			PopupAuthError(WSConstantsTable.sStrErrorServer_kr, WSConstantsTable.sStrErrorServer_en);
 		}
 		else if (err == eWSNETERROR.WSNE_WWWERROR)
 		{
 			Debug.Log ("nmkLog///// WWWError : " + param);
+			PopupAuthError(WSConstantsTable.sStrErrorInternetProblem_kr, WSConstantsTable.sStrErrorInternetProblem_en);
 		}
 		else if (err == eWSNETERROR.WSNE_OK)
 		{
@@ -558,10 +561,12 @@ public class PrologueScene : MonoBehaviour
 		if (err == eWSNETERROR.WSNE_EXCEPTION)
 		{
 			Debug.Log ("nmkLog///// WSNE_EXCEPTION : " + param);
+			PopupAuthError(WSConstantsTable.sStrErrorServer_kr, WSConstantsTable.sStrErrorServer_en);
 		}
 		else if (err == eWSNETERROR.WSNE_WWWERROR)
 		{
 			Debug.Log ("nmkLog///// WWWError : " + param);
+			PopupAuthError(WSConstantsTable.sStrErrorInternetProblem_kr, WSConstantsTable.sStrErrorInternetProblem_en);
 		}
 		else if (err == eWSNETERROR.WSNE_OK)
 		{
@@ -590,9 +595,23 @@ public class PrologueScene : MonoBehaviour
 			{
 				FinishGetUserInfo();
 			}
+			else
+			{
+				PopupAuthError(WSConstantsTable.sStrErrorServer_kr + "\n ErrCode : " + res.ResultCode, WSConstantsTable.sStrErrorServer_en + "\n ErrCode : " + res.ResultCode);
+			}
 		}
 	}
 	
+	/// <summary>
+	/// A failed auth link or account move: the wait dialog closes, and the popup's OK returns to the
+	/// login buttons (OnTransNo).
+	/// </summary>
+	void PopupAuthError(string kr, string en)
+	{
+		Dialog.dlg_Wait(false);
+		Dialog.dlg_Popup(eMsgBoxType.OK, UserData.GetFontLanguage() == SystemLanguage.Korean ? kr : en, new vDelegate(this.OnTransNo), null, 1.5f);
+	}
+
 	void OnTransYes()
 	{
 		// -1 means no transfer target was received.
@@ -620,10 +639,12 @@ public class PrologueScene : MonoBehaviour
 		if (err == eWSNETERROR.WSNE_EXCEPTION)
 		{
 			Debug.Log ("nmkLog///// WSNE_EXCEPTION : " + param);
+			PopupAuthError(WSConstantsTable.sStrErrorServer_kr, WSConstantsTable.sStrErrorServer_en);
 		}
 		else if (err == eWSNETERROR.WSNE_WWWERROR)
 		{
 			Debug.Log ("nmkLog///// WWWError : " + param);
+			PopupAuthError(WSConstantsTable.sStrErrorInternetProblem_kr, WSConstantsTable.sStrErrorInternetProblem_en);
 		}
 		else if (err == eWSNETERROR.WSNE_OK)
 		{
@@ -639,6 +660,7 @@ public class PrologueScene : MonoBehaviour
 			else
 			{
 				Debug.Log ("nmkLog/////////////OnResultExchangeUserInfoForDevice  - resultcode = " + res.ResultCode);
+				PopupAuthError(WSConstantsTable.sStrErrorServer_kr + "\n ErrCode : " + res.ResultCode, WSConstantsTable.sStrErrorServer_en + "\n ErrCode : " + res.ResultCode);
 			}
 		}
 	}

@@ -16,11 +16,11 @@ public static class WSConstantsTable {
 	public static readonly string sBGMAssetBundleName = "WSBGM_Stage";
 	public static readonly string sTableDataAssetBundleName = "WSTableData.unity3d";
 
-	private static readonly string sAssetBundleURLBase = "http://assets.game.example/";
+	private static readonly string sAssetBundleURLBase = "https://assets.game.example/";
 	
 	public static readonly bool bCheckVersionEnable = true;
 	
-	public static readonly string sServerUrlBase = "http://api.game.example/";
+	public static readonly string sServerUrlBase = "https://api.game.example/";
 	
 #if UNITY_EDITOR
 	[@MenuItem("Assets/=========================================", false, 0)]

@@ -169,6 +169,8 @@ public class WSResourceManager : MonoBehaviour
 		mBossPrefabs      = null;
 		mBGPrefab      = null;
 		mBGMClip      = null;
+		mbTableDataLoaded = false;
+		mTableDataAsset   = null;
 		// Unload(true) also destroys every object taken from the bundle. That is why all the
 		// prefab dictionaries and fields above are cleared first, so none of them keep references
 		// to destroyed objects.
@@ -304,7 +306,7 @@ public class WSResourceManager : MonoBehaviour
         BOSS bossData = DataManager.GetBOSS(bcData.BOSS);
         string strName  = "WSBoss_" + bossData.RESOURCE + ".unity3d";
         string URL      = WSConstantsTable.AssetBundleURL + strName;
-        StartCoroutine( LoadBossNBossBullet( URL, GetAssetBundleVersion(strName), stage ) );
+        StartCoroutine( LoadBossNBossBullet( URL, GetAssetBundleVersion(strName), bcData.BOSS ) );
     }
 
     public void UnloadBossResource(int stage)
@@ -467,6 +469,7 @@ public class WSResourceManager : MonoBehaviour
             } else {
                 bError = true;
                 Debug.LogError("LoadCharacteAssetBundle : " + www.error + " / " + url);
+                www.Dispose();
             }
         }
 
@@ -515,6 +518,7 @@ public class WSResourceManager : MonoBehaviour
             } else {
                 bError = true;
                 Debug.LogError("LoadPlayerBulletAssetBundle : " + www.error + " / " + url);
+                www.Dispose();
             }
 		}
         if( !bError ) {
@@ -558,6 +562,7 @@ public class WSResourceManager : MonoBehaviour
             } else {
                 bError = true;
                 Debug.LogError("LoadBGAssetBundle : " + www.error + " / " + url);
+                www.Dispose();
             }
 		}
         if( !bError ) {
@@ -594,6 +599,7 @@ public class WSResourceManager : MonoBehaviour
             } else {
                 bError = true;
                 Debug.LogError("LoadMonsterAssetBundle : " + www.error + " / " + url);
+                www.Dispose();
             }
         }
         if( !bError ) {
@@ -641,6 +647,7 @@ public class WSResourceManager : MonoBehaviour
             } else {
                 bError = true;
                 Debug.LogError("LoadETCAssetBundle : " + www.error + " / " + url);
+                www.Dispose();
             }
 		}
         if( !bError ) {
@@ -694,6 +701,7 @@ public class WSResourceManager : MonoBehaviour
             } else {
                 bError = true;
                 Debug.LogError("LoadEffectAssetBundle : " + www.error + " / " + url);
+                www.Dispose();
             }
         }
         if( !bError ) {
@@ -717,7 +725,7 @@ public class WSResourceManager : MonoBehaviour
 	}
 
     /// <summary>
-    /// Walks the middle-boss list and yields one frame for each bundle not yet present in
+    /// Walks the middle-boss list and waits until each bundle is present in
     /// mLoadedAssetBundles, then sets mbMiddleBossLoaded.
     /// </summary>
     IEnumerator IsLoadMiddleBoss()
@@ -728,7 +736,7 @@ public class WSResourceManager : MonoBehaviour
             string abBoss      = "WSBoss_" + bossData.RESOURCE + ".unity3d";
             string urlBoss      = WSConstantsTable.AssetBundleURL + abBoss;
 
-            if (!mLoadedAssetBundles.ContainsKey(urlBoss))
+            while (!mLoadedAssetBundles.ContainsKey(urlBoss))
             {
                 yield return null;
             }
@@ -754,12 +762,17 @@ public class WSResourceManager : MonoBehaviour
             }
             WWW www = WWW.LoadFromCacheOrDownload(url, ver);
             yield return www;
-            if( string.IsNullOrEmpty(www.error) ) {
+            if( mLoadedAssetBundles.ContainsKey(url) ) {
+                // The boss and a middle boss may share a bundle: the other loader opened it meanwhile.
+                bundle = mLoadedAssetBundles[url]._ab;
+                www.Dispose();
+            } else if( string.IsNullOrEmpty(www.error) ) {
                 bundle = www.assetBundle;
                 mLoadedAssetBundles.Add(url, new WWWAssetbundle(www, bundle));
             } else {
                 bError = true;
                 Debug.LogError("LoadMiddleBossNBossBullet : " + www.error + " / " + url);
+                www.Dispose();
             }
         }
 
@@ -781,7 +794,7 @@ public class WSResourceManager : MonoBehaviour
         }
     }
 
-	IEnumerator LoadBossNBossBullet( string url, int ver, int stage )
+	IEnumerator LoadBossNBossBullet( string url, int ver, int nBoss )
 	{
         AssetBundle bundle = null;
         bool bError = false;
@@ -797,16 +810,21 @@ public class WSResourceManager : MonoBehaviour
             }
             WWW www = WWW.LoadFromCacheOrDownload(url, ver);
             yield return www;
-            if( string.IsNullOrEmpty(www.error) ) {
+            if( mLoadedAssetBundles.ContainsKey(url) ) {
+                // The boss and a middle boss may share a bundle: the other loader opened it meanwhile.
+                bundle = mLoadedAssetBundles[url]._ab;
+                www.Dispose();
+            } else if( string.IsNullOrEmpty(www.error) ) {
                 bundle = www.assetBundle;
                 mLoadedAssetBundles.Add(url, new WWWAssetbundle(www, bundle));
             } else {
                 bError = true;
                 Debug.LogError("LoadBossNBossBullet : " + www.error + " / " + url);
+                www.Dispose();
             }
         }
         if( !bError ) {
-            BOSS bossData = DataManager.GetBOSS(stage);
+            BOSS bossData = DataManager.GetBOSS(nBoss);
 
             // mBossPrefabs is overwritten with whatever Load returns, even null, while the loaded
             // flag is still set.
@@ -851,6 +869,7 @@ public class WSResourceManager : MonoBehaviour
             } else {
                 bError = true;
                 Debug.LogError("LoadPetAssetBundle : " + www.error + " / " + url);
+                www.Dispose();
             }
         }
         if( !bError ) {
@@ -907,6 +926,7 @@ public class WSResourceManager : MonoBehaviour
             } else {
                 bError = true;
                 Debug.LogError("LoadSoundAssetBundle : " + www.error + " / " + url);
+                www.Dispose();
             }
         }
         if( !bError ) {
@@ -953,6 +973,7 @@ public class WSResourceManager : MonoBehaviour
             } else {
                 bError = true;
                 Debug.LogError("LoadBGMAssetBundle : " + www.error + " / " + url);
+                www.Dispose();
             }
         }
         if( !bError ) {
@@ -999,6 +1020,7 @@ public class WSResourceManager : MonoBehaviour
             } else {
                 bError = true;
                 Debug.LogError("LoadTableData : " + www.error + " / " + url);
+                www.Dispose();
             }
         }
         if( !bError )

@@ -107,8 +107,13 @@ public class PlayTests
 			Assert.True(crateBar);
 			string points = g.Text(Result + "/mGetPointLabel");
 
-			g.Run("tap " + Result + " OnExitDlg");	// next stage: the same HUD, coins carried
+			// Next stage: the same HUD, coins carried. The server's first answer to its start is broken: the error
+			// shows, and the start is sent again.
+			g.Server.Answer = m => { if (m == "StartUserPlayStage") { g.Server.Answer = null; return new { Broken = 1 }; } return null; };
+			g.Run("tap " + Result + " OnExitDlg");
 			Assert.True(g.Until(() => g.Find("1_MainObject/mBGRoot/BG_Stage02(Clone)") != null));
+			Assert.Equal(WSConstantsTable.sStrErrorServer_en, g.Text(Popup + "/txt_Content"));
+			g.Run("tap " + Popup + " BTN_Confirm");
 			Assert.True(g.Until(() => g.Find("1_MainObject/dlg_StageTitle(Clone)") != null));
 			Play(g, () => false, max: 150);
 			Assert.Single(Array.FindAll(g.Find("1_MainObject").GetComponentsInChildren<WSDlg_GameMain>(), d => d.gameObject.activeSelf));

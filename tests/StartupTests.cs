@@ -1,8 +1,22 @@
+using System;
 using UnityEngine;
 using Xunit;
 
 public class StartupTests
 {
+	// A Facebook login whose link to the account fails: an error popup with no wait indicator under it, whose OK
+	// leads back to the title's login buttons.
+	static void RefusedFacebookLogin(GameDriver g, string error)
+	{
+		string popup = "1_MainObject/dlg_Popup(Clone)";
+		Assert.True(g.ToLoginButtons());
+		g.Run("tap " + GameDriver.TitlePath + " OnLoginFacebook");
+		Assert.True(g.Until(() => g.Find(popup) != null, 300));
+		Assert.True(g.Idle());
+		Assert.StartsWith(error, g.Text(popup + "/txt_Content"));
+		g.Run("tap " + popup + " BTN_Confirm");
+	}
+
 	[Fact]
 	public void GuestStartUpReachesTheLobbyWithTheServersGoldAndCash()
 	{
@@ -26,12 +40,26 @@ public class StartupTests
 			Assert.Contains("no identity set", GameDriver.Logged(() => g.Run("frames 30")));
 			Assert.True(g.Idle());
 			FB.User = "fb100|Ann|ann@example.com";
+			// The link's request is lost on the way, then refused; each time the player may log in again.
+			g.Server.Answer = m => { if (m == "InsertUserAuthInfo") throw new Exception("lost"); return null; };
+			RefusedFacebookLogin(g, WSConstantsTable.sStrErrorInternetProblem_en);
+			g.Server.Answer = m => m == "InsertUserAuthInfo" ? new { ResultCode = 2008, ResultReference = "" } : null;
+			RefusedFacebookLogin(g, WSConstantsTable.sStrErrorServer_en + "\n ErrCode : 2008");
+			g.Server.Answer = null;
 			Assert.True(g.FacebookToLobby());
 			WSNetGetUserAuthListData[] rows = null;
 			WSNetworkManager.Instance.GetUserAuthListByID(WSNetworkManager.Instance.UserID, (m, p, e) => rows = p as WSNetGetUserAuthListData[]);
 			Assert.True(g.Until(() => rows != null));
 			Assert.Contains(rows, r => r.AuthType == 1 && r.AuthID == "fb100" && r.AuthNick == "Ann" && r.AuthEmail == "ann@example.com");
 			Assert.False(UserData.Instance.mbGuestMode);
+
+			// A later login with another email updates the link; lost on the way, it too leads back to the login.
+			g.Relogin("fb100|Ann|ann@new.example", "", "device-1");
+			g.Server.Answer = m => { if (m == "UpdateUserAuth") throw new Exception("lost"); return null; };
+			RefusedFacebookLogin(g, WSConstantsTable.sStrErrorInternetProblem_en);
+			g.Server.Answer = null;
+			Assert.True(g.FacebookToLobby());
+			Assert.Equal("ann@new.example", UserData.Instance.GetAuthInfo(1).AuthEmail);
 		}
 	}
 
@@ -43,6 +71,10 @@ public class StartupTests
 			Assert.True(g.FacebookToLobby());
 			int owner = WSNetworkManager.Instance.UserID;
 			g.Relogin("fb5|Eve|", "", "tablet");
+			g.Server.Answer = m => m == "ExchangeUserInfoForDevice" ? new { ResultCode = 2008, ResultReference = "" } : null;
+			RefusedFacebookLogin(g, WSConstantsTable.sStrErrorServer_en + "\n ErrCode : 2008");
+			Assert.NotEqual(owner, WSNetworkManager.Instance.UserID);
+			g.Server.Answer = null;
 			Assert.True(g.FacebookToLobby());
 			Assert.Equal(owner, WSNetworkManager.Instance.UserID);
 			Assert.Equal("fb5", UserData.Instance.GetAuthInfo(1).AuthID);

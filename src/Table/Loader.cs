@@ -60,6 +60,8 @@ namespace Table
 			ref REWARD_ITEM[] Reward_Item)
 		{
 			TextAsset tex = Resources.Load(_strFileName) as TextAsset;
+			if (tex == null)
+				return "Fail";
 			
 			bool bIsSuccess = LoadBinaryFile(tex.bytes,
 				ref CHARACTER,
@@ -184,8 +186,9 @@ namespace Table
 				
 				return true;
 			}
-			catch
+			catch (Exception e)
 			{
+				Debug.LogError("LoadBinaryFile : " + e.Message);
 				return false;
 			}
 			finally

@@ -37,6 +37,9 @@ public partial class GameServer : IDisposable
 	/// (default: bundles.txt beside this assembly); both are read by Start.</summary>
 	public string TablePath, BundleListPath;
 	public int Port { get; private set; }
+	/// <summary>A test's own hook: given the call's name, an answer in place of the stand-in's own (null: the stand-in
+	/// answers); a throw fails the call with HTTP 500, as a lost connection or a broken server shows to the client.</summary>
+	public Func<string, object> Answer;
 
 	static readonly JsonSerializerOptions sJson = new JsonSerializerOptions { IncludeFields = true, Converters = { new DateConverter() } };
 	readonly object mLock = new object();
@@ -115,7 +118,7 @@ public partial class GameServer : IDisposable
 				using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) form = r.ReadToEnd();
 				lock (mLock)
 				{
-					object answer = Call(path, HttpUtility.ParseQueryString(form));
+					object answer = (Answer != null ? Answer(path) : null) ?? Call(path, HttpUtility.ParseQueryString(form));
 					if (answer != null) body = JsonSerializer.SerializeToUtf8Bytes(answer, sJson);
 				}
 			}

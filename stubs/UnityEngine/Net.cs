@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): WWW (real HTTP to loopback only, polled through isDone), WWWForm,
+// Stand-in for the Unity engine (UnityEngine): WWW (real HTTP to loopback only, polled through isDone; a host name that the
+// host map sends to this machine is asked there over plain HTTP, whatever the URL's scheme), WWWForm,
 // Caching (in memory) and AssetBundle (the stand-in's plain format: a zip of named entries; an empty entry is a blank
 // placeholder typed by its extension, a .bytes/.txt entry a TextAsset, a .prefab entry may list components to add).
 using System;
@@ -54,7 +55,7 @@ namespace UnityEngine
 				var kv = pair.Split('=');
 				if (kv.Length == 2 && kv[0].Trim().Equals(uri.Host, StringComparison.OrdinalIgnoreCase))
 				{
-					uri = new UriBuilder(uri) { Host = kv[1].Split(':')[0].Trim(), Port = kv[1].Contains(":") ? int.Parse(kv[1].Split(':')[1]) : uri.Port }.Uri;
+					uri = new UriBuilder(uri) { Scheme = "http", Host = kv[1].Split(':')[0].Trim(), Port = kv[1].Contains(":") ? int.Parse(kv[1].Split(':')[1]) : uri.Port }.Uri;
 					break;
 				}
 			}
