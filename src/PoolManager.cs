@@ -29,7 +29,7 @@ public class PoolManager : MonoBehaviour
 				
         // When no pools are set in the inspector, they are built from the resource and game
         // manager prefabs; only prefabs with a PoolObject get a pool.
-        if (PrefabPoolCollection != null)
+        if (PrefabPoolCollection != null && PrefabPoolCollection.Count > 0)
         {
             InitializePrefabPools();
         }
@@ -80,11 +80,13 @@ public class PoolManager : MonoBehaviour
     }
 		
 		/// <summary>
-		/// On every scene load the pool table and the instance are cleared, so the next manager can
-		/// start fresh.
+		/// When the live manager goes with its scene, the pool table and the instance are cleared, so
+		/// the next manager can start fresh; a copy destroyed in Awake leaves them.
 		/// </summary>
-		void OnLevelWasLoaded()
+		void OnDestroy()
 		{
+				if( this != PoolManager.Instance )
+						return;
 				if( null != Pools )
 				{
 						Pools.Clear();

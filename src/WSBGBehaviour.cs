@@ -34,9 +34,9 @@ public class WSBGBehaviour : MonoBehaviour {
 		bool bExecute = false;
 		foreach( WSEventTransform eventTransform in mEventTransforms)
 		{
-			// Each transform toggles its own state. Only the first one gets subsc, so the callback
-			// fires once rather than once per child.
-			eventTransform.ChangeState( !eventTransform.mState );
+			// Each transform moves to the requested state. Only the first one gets subsc, so the
+			// callback fires once rather than once per child.
+			eventTransform.ChangeState( state );
 			if( !bExecute )
 			{
 				eventTransform._onCompleteEvent = subsc;

@@ -51,11 +51,13 @@ public class WSBonusCreater {
 		{
 			for( int i=0 ; i<mStageData.UINT_AMOUNT ; i++ )
 			{
-					SpawnAMonster();
+					if( !SpawnAMonster() )
+						mDestryedCount++;
 					mCreatedCount++;
 			}
 			
 				mbCreateComplete = true;
+				mbComplete = ( mCreatedCount <= mDestryedCount );
 			return;
 		}
 		
@@ -64,7 +66,9 @@ public class WSBonusCreater {
 		
 		if( mNextCreatTime <= 0.0f )
 		{
-			SpawnAMonster();
+			// An object that could not be spawned counts as removed at once, not killed.
+			if( !SpawnAMonster() )
+				mDestryedCount++;
             // Terms are in milliseconds, so 500 and 1500 give a wait of about 0.5 to 1.5 seconds.
             mNextCreatTime = Random.Range(mStageData.CREATE_TERM_MIN, mStageData.CREATE_TERM_MAX)*0.001f;			
 			mCreatedCount++;
@@ -72,12 +76,14 @@ public class WSBonusCreater {
 			if( mCreatedCount >= mStageData.UINT_AMOUNT )
 			{
 				mbCreateComplete = true;
+				mbComplete = ( mCreatedCount <= mDestryedCount );
 				return;
 			}
 		}
 	}
 	
-	private void SpawnAMonster()
+	// False when the pool returned nothing.
+	private bool SpawnAMonster()
 	{
 		Vector3 tr = Vector3.zero;
 		// Spawns 40 units past the right edge, at x = 440.
@@ -87,8 +93,7 @@ public class WSBonusCreater {
 		if( mMondID != 0 )
 		{
 			GameObject gBGMonster = PoolManager.Spawn( "box_01" );
-			// When the pool returns nothing, the caller still increments mCreatedCount.
-			if( null == gBGMonster ) return ;
+			if( null == gBGMonster ) return false;
 			
 			gBGMonster.transform.parent = mTransform;
 			gBGMonster.transform.localPosition = tr;
@@ -136,7 +141,7 @@ public class WSBonusCreater {
 			if( mItemData.ID == 1 )
 			{
 				GameObject objTemp = PoolManager.Spawn(mItemData.RESOURCE);
-				if( null == objTemp ) return;
+				if( null == objTemp ) return false;
 				
 				objTemp.transform.parent = WSGameManager.Instance.mDropItemRoot;
 				objTemp.transform.localPosition = tr;
@@ -165,7 +170,7 @@ public class WSBonusCreater {
 			else
 			{
 				GameObject objTemp = PoolManager.Spawn( "item_bomb" );
-				if( null == objTemp ) return;
+				if( null == objTemp ) return false;
 				objTemp.transform.parent = WSGameManager.Instance.mDropItemRoot;
 				tr.z = 0;
 				objTemp.transform.localPosition = tr;
@@ -198,6 +203,7 @@ public class WSBonusCreater {
 				}
 			}
 		}
+		return true;
 	}
 
 	/// <summary>

@@ -157,7 +157,7 @@ public class WSBossMonBehaviour : MonoBehaviour
 			{
 				mWaitTime  = mBossData.action_term * 0.001f;
 				mBossState = eWSBOSSSTATE.BOSSSTATE_WAIT;
-				if(mStopCountDown)
+				if(mStopCountDown && mTimeCountdown > 0)
 					mStopCountDown = false;
 			}
 			break;
@@ -321,11 +321,11 @@ public class WSBossMonBehaviour : MonoBehaviour
 				}
 				
 				mFollowCheckInterval -= Time.deltaTime;
-				if(mFollowCheckInterval <= 0)
+				if(3 == mActionMode && mFollowCheckInterval <= 0)
 				{
 					// The direction to the player is only recomputed every
 					// sMonsterFollowCheckInterval, so the chase turns in steps rather than every
-					// frame.
+					// frame; once homing has ended, the exit heading set above stays.
 					mFollowCheckInterval = WSConstantsTable.sMonsterFollowCheckInterval;
 					
 					Vector3 vecMonFollow = Vector3.zero;
@@ -491,6 +491,7 @@ public class WSBossMonBehaviour : MonoBehaviour
 	public void OnHPZero(WSCollidee ce, WSCollider cd)
 	{
 		mBossState = eWSBOSSSTATE.BOSSSTATE_DESTROYING;
+		mStopCountDown = true;
 		mAnimStateMachine.ChangeState("anidamage");
 		if(null != mBulletManager)
 			mBulletManager.StopBullet = true;
@@ -549,7 +550,7 @@ public class WSBossMonBehaviour : MonoBehaviour
 		if( item <= 0 )	return;
 		
 		//드랍율
-		if( rate < Random.Range( 0 , 100 ) )  return;
+		if( rate <= Random.Range( 0 , 100 ) )  return;
 		
 		//필요한 아이템의 정보를 출력한다
  		Table.ITEM itemData	= DataManager.GetITEMData( item );
@@ -665,11 +666,16 @@ public class WSBossMonBehaviour : MonoBehaviour
 		WSGameManager.Instance.mBossEffectRoot.localPosition = Pos;
 		WSGameManager.Instance.mBossEffectRoot.localScale = Vector3.one;
 		
-		// The effect root's existing TweenScale is reused if there is one; otherwise Begin creates
-		// it.
+		// The effect root's existing TweenScale is reused and played again if there is one;
+		// otherwise Begin creates it.
 		TweenScale bossEffectTween = (WSGameManager.Instance.mBossEffectRoot as Component).gameObject.GetComponent<TweenScale>();
 		if(null == bossEffectTween)
 			bossEffectTween = TweenScale.Begin(( (WSGameManager.Instance.mBossEffectRoot as Component).gameObject ), 2.5f, Vector3.one * 0.2f );
+		else
+		{
+			bossEffectTween.Reset();
+			bossEffectTween.Play(true);
+		}
 		bossEffectTween.delay = 0.5f;
 	}
 	

@@ -42,12 +42,11 @@ public class WSEffectBullet : MonoBehaviour
 		{
 			Color c = mUiSprite.color;
 			c.a += Time.deltaTime;
-			mUiSprite.color = c;
 		
-			// This clamp affects only the local copy, so the sprite's alpha keeps rising past 1;
-			// state 2 then has to fade down from that higher value.
+			// Clamped before it is set, so the alpha stops at 1 and the fade-out takes a second.
 			if( c.a > 1.0f )
 				c.a = 1.0f;
+			mUiSprite.color = c;
 			
 			mLifeTime -= Time.deltaTime;
 			mDelayTime -= Time.deltaTime;
@@ -59,7 +58,7 @@ public class WSEffectBullet : MonoBehaviour
 				if( null != mCollider )
 					mCollider.EnableCollode = true;
 				
-				if( mUiSpriteAnim && mSpawnAnimationNamePrefix.Length > 3)
+				if( mUiSpriteAnim && mFireAnimationNamePrefix.Length > 3)
 					mUiSpriteAnim.namePrefix = mFireAnimationNamePrefix;
 			}
 		}
@@ -70,9 +69,9 @@ public class WSEffectBullet : MonoBehaviour
 		{
 			Color c = mUiSprite.color;
 			c.a += Time.deltaTime;
-			mUiSprite.color = c;
 			if( c.a > 1.0f )
 				c.a = 1.0f;
+			mUiSprite.color = c;
 			
 			mLifeTime -= Time.deltaTime;
 			if( mLifeTime <= 0.0f )

@@ -138,13 +138,14 @@ public class WSEventTimer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Every timer with the key is terminated, and each one's callback runs when callProc is true.
+	/// Every running timer with the key is terminated, and each one's callback runs when callProc is
+	/// true; one already finished is left as it is.
 	/// </summary>
 	public void TerminateTimer(string _key, bool callProc = true)
 	{
 		foreach( var timer in mTimers )
         {
-            if( _key == timer.key )
+            if( _key == timer.key && !timer.terminated )
 			{
 				timer.terminated = true;
 				if( callProc )

@@ -70,9 +70,9 @@ public class WSEventTransform : MonoBehaviour
 			}
 			
 			Vector3 v = transform.localPosition;
-			// SpringLerp with the accumulated progress as its time step eases toward the target
-			// and does not land exactly on it.
-			v.y = NGUIMath.SpringLerp( mfStartPosY, mfFinishPosY, 5, mfChageProgress );
+			// SpringLerp with the accumulated progress as its time step eases toward the target,
+			// which the last frame sets exactly.
+			v.y = mbChanging ? NGUIMath.SpringLerp( mfStartPosY, mfFinishPosY, 5, mfChageProgress ) : mfFinishPosY;
 			transform.localPosition = v;
 		}
 	}

@@ -39,11 +39,10 @@ public class WSGluTransform : MonoBehaviour {
 		{
 			if( null != mTargetTransform )
 			{
-				// Only Y follows the target; X keeps its own value, but mOffset is added whole, so
-				// a nonzero offset.x drifts X every frame.
+				// Only Y follows the target, with the offset's y; X and Z keep their own values.
 				Vector3 thisPosition = transform.localPosition;
-				thisPosition.y = mTargetTransform.localPosition.y;
-				transform.localPosition = thisPosition + mOffset;
+				thisPosition.y = mTargetTransform.localPosition.y + mOffset.y;
+				transform.localPosition = thisPosition;
 			}
 		}
 		else
@@ -51,8 +50,8 @@ public class WSGluTransform : MonoBehaviour {
 			if( null != mTargetTransform )
 			{
 				Vector3 thisPosition = transform.localPosition;
-				thisPosition.x = mTargetTransform.localPosition.x;
-				transform.localPosition = thisPosition + mOffset;
+				thisPosition.x = mTargetTransform.localPosition.x + mOffset.x;
+				transform.localPosition = thisPosition;
 			}
 		}
 	}

@@ -333,10 +333,10 @@ public class WSMiddleBossMonBehaviour : MonoBehaviour {
 					}
 				}
 				mFollowCheckInterval -= Time.deltaTime;
-				if( mFollowCheckInterval <= 0.0f )
+				if( ( mActionMode == 3 ) && ( mFollowCheckInterval <= 0.0f ) )
 				{
 					// Direction to the player is sampled on this interval, not every frame, so the
-					// boss turns in steps.
+					// boss turns in steps; once homing has ended, the exit heading set above stays.
 					mFollowCheckInterval = WSConstantsTable.sMonsterFollowCheckInterval;
 					//プレイヤー方向へのベクトル
 					Vector3	target = Vector3.zero;
@@ -571,7 +571,7 @@ public class WSMiddleBossMonBehaviour : MonoBehaviour {
 
 		// One roll per slot: a rate of 30 drops about 30% of the time, and a rate of 100 or more
 		// always drops.
-		if( rate < Random.Range(0, 100) ) return;
+		if( rate <= Random.Range(0, 100) ) return;
 
 		Table.ITEM	itemData = DataManager.GetITEMData(item);
 
@@ -671,12 +671,16 @@ public class WSMiddleBossMonBehaviour : MonoBehaviour {
 		WSGameManager.Instance.mBossEffectRoot.localPosition = effectPosition;
 		WSGameManager.Instance.mBossEffectRoot.localScale = Vector3.one;
 
-		// An existing tween on the shared root is reused without restarting; only its delay is
-		// changed.
+		// An existing tween on the shared root is reused and played again from its start.
 		TweenScale	tw2 = WSGameManager.Instance.mBossEffectRoot.gameObject.GetComponent<TweenScale>();
 		if( null == tw2 )
 		{
 			tw2 = TweenScale.Begin(WSGameManager.Instance.mBossEffectRoot.gameObject, 2.5f, Vector3.one * 0.2f);
+		}
+		else
+		{
+			tw2.Reset();
+			tw2.Play(true);
 		}
 		tw2.delay = 0.5f;
 	}

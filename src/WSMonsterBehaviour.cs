@@ -310,7 +310,7 @@ public class WSMonsterBehaviour : MonoBehaviour {
 		// 全部撃破報酬
 		bool bPerfect = ProcDie( true );
 		if ( bPerfect ) {
-			ShowRewardRankPoint( mMonsterCreateData.POINT_BOSS_ALLUNIT, 0.0f, true );
+			ShowRewardRankPoint( mMonsterCreateData.POINT_RANK_ALLUNIT, 0.0f, true );
 			for (int i = 0; i < mRewardAllUnitDropItemInfo.ITEMs.Length; i++) {
 				CreateDropItems(mRewardAllUnitDropItemInfo.ITEMs[i], mRewardAllUnitDropItemInfo.RATEs[i], mRewardAllUnitDropItemInfo.AMOUNTs[i]);
 			}
@@ -327,9 +327,9 @@ public class WSMonsterBehaviour : MonoBehaviour {
 		if (item <= 0) {
 			return;
 		}
-		// rate is a percent; Random.Range(0, 100) gives 0 to 99, so 100 always drops, 0 drops one
-		// time in 100, and negative never does.
-		if (rate < Random.Range(0, 100)) {
+		// rate is a percent; Random.Range(0, 100) gives 0 to 99, so 100 always drops and 0 or
+		// less never does.
+		if (rate <= Random.Range(0, 100)) {
 			return;
 		}
 		Table.ITEM itemData = DataManager.GetITEMData(item);

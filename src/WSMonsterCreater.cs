@@ -87,17 +87,21 @@ public class WSMonsterCreater
         {
             for (int i = 0; i < mMonsterCreateData.UINT_AMOUNT; i++)
             {
-                SpawnAMonster();
+                if (!SpawnAMonster())
+                    mDestryedCount++;
                 mCreatedCount++;
             }
             mbCreateComplete = true;
+            mbComplete = mCreatedCount <= mDestryedCount;
         }
         else
         {
             mNextCreatTime -= Time.deltaTime;
             if (mNextCreatTime <= 0f)
             {
-                SpawnAMonster();
+                // A monster that could not be spawned counts as gone at once, not killed.
+                if (!SpawnAMonster())
+                    mDestryedCount++;
                 // Table terms are in milliseconds. For example, a range of 500 to 1500 gives a
                 // delay of 0.5 to 1.5 seconds. The int Random.Range excludes the max, and it
                 // returns MIN when MIN equals MAX.
@@ -113,7 +117,10 @@ public class WSMonsterCreater
                 // UINT_AMOUNT is the wave size. A value of zero or less still spawns one monster
                 // before the wave is marked complete.
                 if (mCreatedCount>=mMonsterCreateData.UINT_AMOUNT)
+                {
                     mbCreateComplete = true;
+                    mbComplete = mCreatedCount <= mDestryedCount;
+                }
             }            
         }
     }
@@ -311,9 +318,10 @@ public class WSMonsterCreater
      
     /// <summary>
     /// Takes one pooled monster and fully reinitializes it. Every pooled component is Reset before
-    /// new data is assigned, so no state from an earlier use carries over.
+    /// new data is assigned, so no state from an earlier use carries over. False when none was
+    /// spawned.
     /// </summary>
-    private void SpawnAMonster()
+    private bool SpawnAMonster()
 	{
 		Vector3 spawnPos = Vector3.zero;
 
@@ -344,10 +352,9 @@ public class WSMonsterCreater
 		if(mMonsterData.TYPE == (int) eR2MobMovePatternType.AIR)
 		{
 			GameObject bat = PoolManager.Spawn("Mob_Bat1");
-			// If the pool is empty, the spawn is skipped but the caller still counts it as
-			// created. The wave then waits for a destroy callback that never comes.
+			// Without a pool the spawn is skipped; the caller counts it as already gone.
 			if(null == bat)
-				return;
+				return false;
 
 			bat.transform.parent = mTransform;
 			bat.name = "mon" + mUniqID.ToString() + "-" + mMonsterData.ID.ToString("d2") + mCreatedCount.ToString("d2");
@@ -448,7 +455,7 @@ public class WSMonsterCreater
 		{
 			GameObject bat = PoolManager.Spawn("object01");
 			if(null == bat)
-				return;
+				return false;
 
 			bat.transform.parent = mTransform;
 			bat.name = "object" + mUniqID.ToString() + "-" + mMonsterData.ID.ToString("d2") + mCreatedCount.ToString("d2");
@@ -502,6 +509,9 @@ public class WSMonsterCreater
 				wse0.onDisableProc = wsc0.OnDisable;
 			}
 		}
+		else
+			return false;
+		return true;
 	}
 
     /// <summary>

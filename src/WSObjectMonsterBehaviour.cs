@@ -91,9 +91,9 @@ public class WSObjectMonsterBehaviour : WSMonsterBehaviour
 			for(int i = 0; i < 8; ++i)
 			{
 				GameObject eff = PoolManager.Spawn("dead01");
-				// An empty pool ends the burst early and also skips the dead sound.
+				// An empty pool ends the burst early; the dead sound still plays.
 				if(null == eff)
-					return;
+					break;
 				
 				Vector3 newpos = transform.localPosition;
                 newpos.x += Random.Range(-100f, 100f);

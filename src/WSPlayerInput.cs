@@ -120,7 +120,7 @@ public class WSPlayerInput : IgnoreTimeScale
 					offset = target.InverseTransformDirection(offset);
 					offset.Scale(scale);
 					offset = target.TransformDirection(offset);
-					mAmoutSpeedY = offset.y;
+					mAmoutSpeedY += offset.y;
 				}
 				
 				target.position += offset;
@@ -166,8 +166,8 @@ public class WSPlayerInput : IgnoreTimeScale
             mMeanSpeedInterval -= fTimeSlice;
             if (mMeanSpeedInterval <= 0.0f)
             {
-                // mMeanSpeedY holds the last offset.y recorded in the window, not a true average;
-                // the window then restarts.
+                // mMeanSpeedY holds the sum of offset.y over the window, the movement in it; the
+                // window then restarts.
                 mMeanSpeedY = mAmoutSpeedY;
                 mAmoutSpeedY = 0.0f;
                 mMeanSpeedInterval = WSConstantsTable.sThresholdInterval;

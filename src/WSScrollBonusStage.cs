@@ -38,8 +38,8 @@ public class WSScrollBonusStage : MonoBehaviour
 
             Vector3 vPos = this.transform.localPosition;
             // Progress is passed as the lerp's time argument, so the easing follows the progress
-            // curve rather than real frame time.
-            vPos.y = NGUIMath.SpringLerp(mfStartPosY, mfFinishPosY, 5.0f, mfChageProgress);
+            // curve rather than real frame time; at the end the slide lands on the target.
+            vPos.y = mbChanging ? NGUIMath.SpringLerp(mfStartPosY, mfFinishPosY, 5.0f, mfChageProgress) : mfFinishPosY;
             this.transform.localPosition = vPos;
         }
     }

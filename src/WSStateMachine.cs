@@ -51,8 +51,7 @@ public class WSStateMachine
                 mCurrState = mNextState;
                 mCurrState.OnBeginState();
                 mNextState = null;
-                // The trigger swaps in with the state. A key without a trigger leaves mNextTrigger
-                // as it was, so an older pending trigger may be taken.
+                // The trigger swaps in with the state; a key without a trigger begins with none.
                 mCurrTrigger = mNextTrigger;
                 mNextTrigger = null;
             }
@@ -115,6 +114,7 @@ public class WSStateMachine
         {
             mNextState  =   mStates[key];
             mCurrKey    =   key;
+            mNextTrigger =  null;
         }
 
         if (mTriggers.ContainsKey(key))

@@ -218,6 +218,7 @@ public class OwnTypesTests
 			WSStateMachine sm = new WSStateMachine();
 			foreach (string key in new[] { "aniidle", "aniup", "anidown" })
 				sm.AddState(key, new WSState(), new WSPlayerInputTrigger(sm, key, input));
+			sm.AddState("anidie", new WSState());
 			sm.InitializeState(sm.GetState("aniidle"), sm.GetTrigger("aniidle"));
 			foreach (string key in new[] { "aniup", "anidown", "aniidle" })
 			{
@@ -226,6 +227,38 @@ public class OwnTypesTests
 				Assert.Equal(key, sm.CurrKey);
 				Assert.Same(sm.GetState(key), sm.CurrState);
 			}
+			// The witch dies while the drag's change to "aniup" is pending: dead, she follows no drag.
+			input.mMeanSpeedY = WSConstantsTable.sThresholdSpeed;
+			sm.FrameMove();
+			sm.ChangeState("anidie");
+			input.mMeanSpeedY = 0f;
+			for (int i = 0; i < 5; i++) sm.FrameMove();
+			Assert.Equal("anidie", sm.CurrKey);
+		}
+	}
+
+	[Fact]
+	public void GluedObjectsHoldTheirOffsetOnTheFollowedAxisAndAnEffectBulletFadesOutASecondAfterItsLife()
+	{
+		using (GameDriver g = new GameDriver())
+		{
+			Transform witch = new GameObject("witch").transform;
+			witch.localPosition = new Vector3(10f, 20f, 0f);
+			WSGluTransform onY = new GameObject("onY").AddComponent<WSGluTransform>(), onX = new GameObject("onX").AddComponent<WSGluTransform>();
+			onY.mAxis = WSGluTransform.eGluAxis.GluAxis_Y;
+			onX.mAxis = WSGluTransform.eGluAxis.GluAxis_X;
+			foreach (WSGluTransform glu in new[] { onY, onX }) { glu.mOffset = new Vector3(5f, 20f, -1f); glu.mTargetTransform = witch; }
+			GameObject shot = new GameObject("shot");
+			UISprite sprite = shot.AddComponent<UISprite>();
+			WSEffectBullet bullet = shot.AddComponent<WSEffectBullet>();
+			bullet.mDelayTime = 1f;
+			bullet.mLifeTime = 2f;
+			g.Run("frames 45");
+			Assert.Equal(new Vector3(0f, 40f, 0f), onY.transform.localPosition);
+			Assert.Equal(new Vector3(15f, 0f, 0f), onX.transform.localPosition);
+			Assert.Equal(1f, sprite.color.a);
+			g.Run("frames 50");		// 3.2 s: its 2 s of life and the fade-out of a second are over
+			Assert.True(bullet == null);
 		}
 	}
 }
