@@ -31,7 +31,7 @@ public class WSBGPanelScroll : WSEventTransform {
 			}
 			
 			Vector3 tr = transform.localPosition;
-			tr.y = NGUIMath.SpringLerp( mfStartPosY, mfFinishPosY, 5.0f, mfChageProgress );
+			tr.y = mbChanging ? NGUIMath.SpringLerp( mfStartPosY, mfFinishPosY, 5.0f, mfChageProgress ) : mfFinishPosY;
 			transform.localPosition = tr;
 			Vector4 vClipRange = mPanel.clipRange;
 			// Shifts the clip centre opposite to the panel's move so the visible area stays fixed
