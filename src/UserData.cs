@@ -732,12 +732,12 @@ public class UserData
     }
 
     /// <summary>
-    /// Returns null when the index points at the last entry or beyond, including the Count value
-    /// set by GetNextTargetScore, so the highest buddy is never returned here.
+    /// Returns null when the index is past the last entry, as with the Count value set by
+    /// GetNextTargetScore once no buddy is left to beat.
     /// </summary>
     public WSNetGetUserBuddyScoreByIDAndStageData GetCurrTargetScore()
     {
-        if (mCurrTargetScoreIdx >= 0 && mBuddyStageRanking.Count - 1 > mCurrTargetScoreIdx)
+        if (mCurrTargetScoreIdx >= 0 && mBuddyStageRanking.Count > mCurrTargetScoreIdx)
         {
             return mBuddyStageRanking[mCurrTargetScoreIdx];
         }

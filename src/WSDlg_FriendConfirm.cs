@@ -154,6 +154,7 @@ public class WSDlg_FriendConfirm : MonoBehaviour
 			if(res == null)
 			{
 				Debug.Log("devLog/////// null== res");
+				WSNetworkManager.Instance.PrintError(err);
 				return;
 			}
 			Debug.Log("devLog/////// res = "+ res.ResultCode);
@@ -179,6 +180,10 @@ public class WSDlg_FriendConfirm : MonoBehaviour
 			else if(res.ResultCode == 2006)
 			{
 				Dialog.dlg_Popup(eMsgBoxType.OK,DataManager.GetStringNameTable (90));
+			}
+			else
+			{
+				Dialog.dlg_Popup(eMsgBoxType.OK, UserData.GetFontLanguage() == SystemLanguage.Korean ? WSConstantsTable.sStrErrorServer_kr : WSConstantsTable.sStrErrorServer_en);
 			}
 		}
 	}

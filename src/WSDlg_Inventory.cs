@@ -269,13 +269,12 @@ public class WSDlg_Inventory : MonoBehaviour
 				}
 				else
 				{
-					// This count includes zero-count items, which the grid skips, so it can differ
-					// from the number of cells shown.
+					// Counts the cells the grid shows: usable items with a count above zero.
 					int usableItemsCnt = 0;
 					foreach(WSHaveItem item in UserData.Instance.mInventoryItems.Values)
 					{
 						Table.ITEM tableItem = DataManager.GetITEMData(item.itemID);
-						if(tableItem.TYPE == 1)
+						if(tableItem.TYPE == 1 && item.count > 0)
 						{
 							usableItemsCnt++;
 						}
@@ -627,6 +626,8 @@ public class WSDlg_Inventory : MonoBehaviour
 			else
 			{
 				Debug.Log("devLog/////////////OnResultDoSellSubsc : err = " + err.ToString());
+				Dialog.dlg_Wait(false);
+				WSNetworkManager.Instance.PrintError(err);
 			}
 		}
 	}

@@ -65,9 +65,8 @@ public class WSDlg_MainManu : MonoBehaviour
 			mMessageCountLabel.text = UserData.Instance.nMessageCount.ToString();
 		}
 		
-		// Only the minute fields are compared, so the gap wraps at each hour. For example, 02
-		// against 58 gives 56, which also triggers the check.
-		if(Mathf.Abs(System.DateTime.Now.Minute-UserData.Instance.mMessageUpdateTime.Minute) > 5)
+		// Checks again once more than five minutes have passed since the last count.
+		if((System.DateTime.Now - UserData.Instance.mMessageUpdateTime).TotalMinutes > 5)
 		{
 			WSNetworkManager.Instance.CheckUserMessageByID(WSNetworkManager.Instance.OnResultCheckUserMessageByID);
 		}

@@ -197,7 +197,7 @@ public class WSDlg_PetUpgrade : MonoBehaviour
 				if (-50 > (int)vPos.x % -100) currPos++;
 
 				// last page
-				if (currPos >= UserData.Instance.mPetInfos.Count + 2 - 7) return;
+				if (currPos >= mGrid.transform.childCount - 7) return;
 				
 				// move one page
 				float newPos = (currPos + 3) * -100f - 700f;

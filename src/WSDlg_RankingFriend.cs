@@ -301,12 +301,11 @@ public class WSDlg_RankingFriend : MonoBehaviour
 		// 잠시 클리어 처리
 		mInviteFriendList.Clear();
 
-		// Parsing continues after an error too; with no "data" array the loop runs zero times and
-		// the grid is cleared.
-		SimpleJSON.JSONNode userinfo = SimpleJSON.JSON.Parse( result.Text );
+		// After an error nothing is parsed; the loop runs zero times and the grid is cleared.
+		SimpleJSON.JSONNode userinfo = (null == result.Error) ? SimpleJSON.JSON.Parse( result.Text ) : null;
 
 		int friendcount = 0;
-		for (int i = 0; i < userinfo["data"].Count; ++i)
+		for (int i = 0; null != userinfo && i < userinfo["data"].Count; ++i)
 		{
 			// true면 앱에 설치한 사람이므로 그냥 넘기자
 			if (userinfo["data"][i]["installed"].Value == "true")

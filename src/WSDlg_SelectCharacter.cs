@@ -362,7 +362,7 @@ public class WSDlg_SelectCharacter : MonoBehaviour
 			
 			if(mWitchHPLabel)
 			{
-				mWitchLVLabel.enabled = true;
+				mWitchHPLabel.enabled = true;
 				mWitchHPLabel.text = characterHP.HP.ToString();
 			}
 		}
@@ -377,7 +377,7 @@ public class WSDlg_SelectCharacter : MonoBehaviour
 			
 			if(mWitchHPLabel)
 			{
-				mWitchLVLabel.enabled = true;
+				mWitchHPLabel.enabled = true;
 				mWitchHPLabel.text = "-";
 			}
 		}

@@ -154,7 +154,7 @@ public class WSDlg_SelectStage : MonoBehaviour
 			// Polled every frame; the text is only set when the value changes.
 			if( null != mLabelScore )
 			{
-				if( false == mLabelScore.Equals( data.PlayScore.ToString() ) )
+				if( false == mLabelScore.text.Equals( data.PlayScore.ToString() ) )
 				{
 					mLabelScore.text = data.PlayScore.ToString();
 				}
@@ -162,7 +162,7 @@ public class WSDlg_SelectStage : MonoBehaviour
 			
 			if( null != mLabelRank )
 			{
-				if( false == mLabelScore.Equals( data.PlayRank.ToString() ) )
+				if( false == mLabelRank.text.Equals( data.PlayRank.ToString() ) )
 				{
 					mLabelRank.text = data.PlayRank.ToString();
 				}
@@ -170,7 +170,7 @@ public class WSDlg_SelectStage : MonoBehaviour
 			
 			if( null != mLabelBestRecord )
 			{
-				if( false == mLabelScore.Equals( data.BestSCore.ToString() ) )
+				if( false == mLabelBestRecord.text.Equals( data.BestSCore.ToString() ) )
 				{
 					mLabelBestRecord.text = data.BestSCore.ToString();
 				}
@@ -180,7 +180,7 @@ public class WSDlg_SelectStage : MonoBehaviour
 		{
 			if( null != mLabelScore )
 			{
-				if( false == mLabelScore.Equals( "-" ) )
+				if( false == mLabelScore.text.Equals( "-" ) )
 				{
 					mLabelScore.text = "-";
 				}
@@ -188,7 +188,7 @@ public class WSDlg_SelectStage : MonoBehaviour
 			
 			if( null != mLabelRank )
 			{
-				if( false == mLabelScore.Equals( "-" ) )
+				if( false == mLabelRank.text.Equals( "-" ) )
 				{
 					mLabelRank.text = "-";
 				}
@@ -196,7 +196,7 @@ public class WSDlg_SelectStage : MonoBehaviour
 			
 			if( null != mLabelBestRecord )
 			{
-				if( false == mLabelScore.Equals( "-" ) )
+				if( false == mLabelBestRecord.text.Equals( "-" ) )
 				{
 					mLabelBestRecord.text = "-";
 				}
@@ -281,6 +281,7 @@ public class WSDlg_SelectStage : MonoBehaviour
 					}
 					catch
 					{
+						Dialog.dlg_Wait( false );
 						Debug.Log( "StartUserPlay error ResultReference : " + res.ResultReference );
 						if( UserData.GetFontLanguage() == SystemLanguage.Korean )
 						{
@@ -351,10 +352,10 @@ public class WSDlg_SelectStage : MonoBehaviour
 	void OnResultGetUserBuddyScoreListByIDAndStage( string method, object param, eWSNETERROR err )
 	{		
 		Dialog.dlg_Wait( false );
-		// Scene 2 is loaded only when the friends' ranking arrives without error.
+		// Scene 2 is loaded only when the friends' ranking arrives without error; it may be empty.
 		if( "GetUserBuddyScoreListByIDAndStage" == method )
 		{
-			if( err == eWSNETERROR.WSNE_OK )
+			if( err == eWSNETERROR.WSNE_OK || err == eWSNETERROR.WSNE_COUNTZERO )
 			{
 				UserData.Instance.mBuddyStageRanking.Clear();
 				UserData.Instance.ResetTargetScores();
@@ -364,7 +365,7 @@ public class WSDlg_SelectStage : MonoBehaviour
 				UserData.Instance.SetBuddyStageRankingList( buddyList );
 				Application.LoadLevel(2);
 			}
-			else if( eWSNETERROR.WSNE_COUNTZERO != err )
+			else
 			{
 				Debug.Log( "nmkLog : NetworkError - " + err );
 			}

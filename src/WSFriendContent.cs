@@ -153,9 +153,8 @@ public class WSFriendContent : MonoBehaviour
 					witch.InviteRegist = System.DateTime.Now;
 					witch.UserID =  WSNetworkManager.Instance.UserID;
 
-					// Dictionary.Add throws if this id is already in the list, so a second success
-					// for the same friend would stop here.
-					UserData.Instance.mInviteList.Add( witch.AuthID, witch );
+					// Set by key, so a second success for the same friend replaces the entry.
+					UserData.Instance.mInviteList[ witch.AuthID ] = witch;
 
 
 					mbInvited = true;

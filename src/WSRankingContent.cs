@@ -76,14 +76,13 @@ public class WSRankingContent : MonoBehaviour
 		if(time_last.Hour < nStandardTime && 1900 < time_last.Year)
 			time_last = time_last.AddDays(-1);
 
-		// Only the day of month is compared, so a send on the same day number in an earlier month
-		// still disables the button.
-		if(time_last.Day == time_today.Day && !mbSendhat)
+		// The whole date is compared, so only a send on this same day disables the button.
+		if(time_last.Date == time_today.Date && !mbSendhat)
 		{
 			mbSendhat = true;
 			mSendHat.GetComponentInChildren<UIButton>().isEnabled = false;
 		}
-		else if( time_last.Day != time_today.Day && mbSendhat )
+		else if( time_last.Date != time_today.Date && mbSendhat )
 		{
 			mbSendhat = false;
 			mSendHat.GetComponentInChildren<UIButton>().isEnabled = true;

@@ -118,6 +118,7 @@ public class dlg_Cash_Shop_script : MonoBehaviour
 	
 	private void OnDestroy()
 	{
+		UserData.Instance.RefreshGoldCash -= RefreshGoldCash;
 		// Clears the keyPress flag so a later store purchase is not blocked.
 		NativeManager.Instance.keyPress = false;
 		Destroy(gameObject);

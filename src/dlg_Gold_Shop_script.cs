@@ -160,6 +160,7 @@ public class dlg_Gold_Shop_script : MonoBehaviour
 
 	void OnDestroy()
 	{
+		UserData.Instance.RefreshGoldCash -= RefreshGoldCash;
 		Destroy(gameObject);
 	}
 

@@ -54,6 +54,13 @@ public class ShopTests
 			Assert.True(g.Until(() => Count(g, "InvenItem_01") == "1"));
 			g.Run("tap " + Inv + " OnExitDlg");
 			Assert.Equal("1200", g.Text(Top + "/mGoldLabel"));
+
+			g.Server.Stop();	// the sell meets a network error: the wait closes and the player is told
+			g.Run("tap " + GameDriver.LobbyPath + " OnInventory");
+			Pick(g, "InvenItem_01", "OnSellItem");
+			g.Run("tap " + Sell + " OnSellItem");
+			Assert.True(g.Until(() => g.Find(Popup) != null, 100));
+			Assert.True(g.Idle());
 		}
 	}
 
@@ -110,6 +117,8 @@ public class ShopTests
 			g.Run("frames 30");
 			Assert.Equal("10", g.Text(Gold + "/txt/txt_Cash"));
 			Assert.Equal("4150", g.Text(Gold + "/txt/txt_Gold"));
+			g.Run("tap " + Gold + " OnDestroy");
+			Assert.Null(UserData.Instance.RefreshGoldCash);	// the closed shop is not kept
 		}
 	}
 
@@ -137,6 +146,8 @@ public class ShopTests
 			GameObject.Find("NativeManager").SendMessage("PurchaseOK", paid);
 			g.Run("frames 60");
 			Assert.Equal("42", g.Text(Cash + "/txt/txt_Cash"));
+			g.Run("tap " + Cash + " OnDestroy");
+			Assert.Null(UserData.Instance.RefreshGoldCash);	// the closed shop is not kept
 		}
 	}
 }

@@ -49,7 +49,7 @@ public class SocialTests
 	static bool SendEnabled(GameDriver g, string row) { return g.Find(row + "/mSendHat").GetComponentInChildren<UIButton>().isEnabled; }
 
 	[Fact]
-	public void RankingListsFriendsByScoreWithStageAndNameAndAHatGoesOnceADay()
+	public void RankingListsFriendsByScoreWithStageAndNameAndAHatGoesOnceADayAndTheFriendToBeatFliesInAtPlay()
 	{
 		using (GameDriver g = Start("f2|Bob|", "f1|Ann|true"))
 		{
@@ -67,6 +67,9 @@ public class SocialTests
 			Assert.Equal("Worldmap_st02", g.Find(Rows + "/mStageSprite").GetComponent<UISprite>().spriteName);
 			Assert.Equal("Worldmap_st01", g.Find(Rows + "(Clone)/mStageSprite").GetComponent<UISprite>().spriteName);
 			Assert.False(g.Find(Rows + "(Clone)/mSendHat").activeSelf);
+			UserData.Instance.mBuddyScoreList[0].SendDate = System.DateTime.Now.AddYears(-1);	// a hat to Bob a year ago to the day
+			g.Run("frames 1");
+			Assert.True(SendEnabled(g, Rows));
 
 			g.Run("tap " + Rows + " OnClickSendHat");
 			Assert.Equal("Hat sent!", Yes(g));
@@ -76,6 +79,15 @@ public class SocialTests
 			g.Run("tap " + Rank + " OnExitDlg");
 			OpenRanking(g, 2);
 			Assert.False(SendEnabled(g, Rows));
+
+			// At the next play Bob, the only (so the highest) friend to beat, flies in as the rival.
+			string witch = "1_MainObject/dlg_ChoiceWitch(Clone)/mWitchSlots0/mWitchSlotPrefab(Clone)";
+			g.Run("tap " + Rank + " OnExitDlg");
+			g.Run("tap " + GameDriver.LobbyPath + " OnGameStart");
+			g.Run("tap 1_MainObject/ETCObject/dlg_SelectStage(Clone) OnStartGame");
+			Assert.True(g.Until(() => g.Find(witch) != null));
+			g.Run("tap " + witch + " OnChoiceWitch");
+			Assert.True(g.Until(() => g.Find("1_MainObject/mDropItemRoot/TargetPlayer(Clone)") != null, 300));
 		}
 	}
 
@@ -177,6 +189,9 @@ public class SocialTests
 			g.Run("tap " + GameDriver.LobbyPath + " OnGiftBox");
 			Assert.True(g.Until(() => g.Find(Popup) != null));
 			Assert.Equal("No messages.", g.Text(Popup + "/txt_Content"));
+			UserData.Instance.mMessageUpdateTime = System.DateTime.Now.AddHours(-1);	// counted an hour ago: the lobby counts again
+			g.Run("frames 1");
+			Assert.True(UserData.Instance.mMessageUpdateTime > System.DateTime.Now.AddMinutes(-1));
 
 			Relogin(g, "f2|Bob|", "f1|Ann|true");
 			OpenRanking(g, 2);
