@@ -609,7 +609,7 @@ public class PrologueScene : MonoBehaviour
 	void PopupAuthError(string kr, string en)
 	{
 		Dialog.dlg_Wait(false);
-		Dialog.dlg_Popup(eMsgBoxType.OK, UserData.GetFontLanguage() == SystemLanguage.Korean ? kr : en, new vDelegate(this.OnTransNo), null, 1.5f);
+		WSNetworkManager.Popup(kr, en, new vDelegate(this.OnTransNo));
 	}
 
 	void OnTransYes()

@@ -183,7 +183,7 @@ public class WSDlg_FriendConfirm : MonoBehaviour
 			}
 			else
 			{
-				Dialog.dlg_Popup(eMsgBoxType.OK, UserData.GetFontLanguage() == SystemLanguage.Korean ? WSConstantsTable.sStrErrorServer_kr : WSConstantsTable.sStrErrorServer_en);
+				WSNetworkManager.Popup(WSConstantsTable.sStrErrorServer_kr, WSConstantsTable.sStrErrorServer_en);
 			}
 		}
 	}

@@ -592,9 +592,12 @@ public class WSNetworkManager : MonoBehaviour
 		UserData.Instance.SetUserID(id.ToString());
 	}
 
-	static void Popup( string kr, string en )
+	/// <summary>
+	/// An OK popup in the font language's text; yes (if any) runs on OK.
+	/// </summary>
+	public static void Popup( string kr, string en, vDelegate yes = null )
 	{
-		Dialog.dlg_Popup(eMsgBoxType.OK, UserData.GetFontLanguage() == SystemLanguage.Korean ? kr : en, null, null, 1.5f);
+		Dialog.dlg_Popup(eMsgBoxType.OK, UserData.GetFontLanguage() == SystemLanguage.Korean ? kr : en, yes, null, 1.5f);
 	}
 #endregion
 }
