@@ -79,17 +79,17 @@ public class WSNetworkManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// b1 user info, b2 witches, b3 item units, b4 pets, b5 stage scores, b6 auth/invite/buddy
-	/// witch lists. onComplete runs after every asked part is stored, failed parts included.
+	/// authAndFriendLists: the auth, invite and buddy witch lists. onComplete runs after every
+	/// asked part is stored, failed parts included.
 	/// </summary>
-	public void UpdateUserInfosFromServer( bool b1, bool b2, bool b3, bool b4, bool b5 = false, bool b6 = false, vDelegate onComplete = null )
+	public void UpdateUserInfosFromServer( bool userInfo, bool witches, bool itemUnits, bool pets, bool stageScores = false, bool authAndFriendLists = false, vDelegate onComplete = null )
 	{
 		mbCompleteGetUserData = false;
 		++mRefreshCount;
-		StartCoroutine( RefreshProc(false, b1, b2, b3, b4, b5, b6, onComplete) );
+		StartCoroutine( RefreshProc(false, userInfo, witches, itemUnits, pets, stageScores, authAndFriendLists, onComplete) );
 	}
 
-	IEnumerator RefreshProc( bool login, bool b1, bool b2, bool b3, bool b4, bool b5, bool b6, vDelegate onComplete )
+	IEnumerator RefreshProc( bool login, bool userInfo, bool witches, bool itemUnits, bool pets, bool stageScores, bool authAndFriendLists, vDelegate onComplete )
 	{
 		if( login ) {
 			yield return Request("LoginUserByDevice", null, OnResultLogin, null, "deviceID", SystemInfo.deviceUniqueIdentifier);
@@ -98,12 +98,12 @@ public class WSNetworkManager : MonoBehaviour
 				yield break;
 			}
 		}
-		if( b1 ) yield return Request("GetUserInfo", typeof(GetUserInfoData), OnResultGetUserInfo, null);
-		if( b2 ) yield return Request("GetUserItemWitchListByID", typeof(GetUserItemWitchListByIDData), OnResultGetWitchList, null);
-		if( b3 ) yield return Request("GetUserItemUnitListByID", typeof(GetUserItemUnitListByIDData), OnResultGetItemUnitList, null);
-		if( b4 ) yield return Request("GetUserItemPetListByID", typeof(GetUserItemPetListByIDData), OnResultGetPetList, null);
-		if( b5 ) yield return Request("GetUserScoreStageListByID", typeof(WSNetGetUserScoreStageListData), OnResultGetScoreStageList, null);
-		if( b6 ) {
+		if( userInfo ) yield return Request("GetUserInfo", typeof(GetUserInfoData), OnResultGetUserInfo, null);
+		if( witches ) yield return Request("GetUserItemWitchListByID", typeof(GetUserItemWitchListByIDData), OnResultGetWitchList, null);
+		if( itemUnits ) yield return Request("GetUserItemUnitListByID", typeof(GetUserItemUnitListByIDData), OnResultGetItemUnitList, null);
+		if( pets ) yield return Request("GetUserItemPetListByID", typeof(GetUserItemPetListByIDData), OnResultGetPetList, null);
+		if( stageScores ) yield return Request("GetUserScoreStageListByID", typeof(WSNetGetUserScoreStageListData), OnResultGetScoreStageList, null);
+		if( authAndFriendLists ) {
 			yield return Request("GetUserAuthListByID", typeof(WSNetGetUserAuthListData), OnResultGetAuthList, null, "targetUserID", mUserID);
 			yield return Request("GetUserInviteListByID", typeof(WSNetGetUserInviteListData), OnResultGetInviteList, null);
 			yield return Request("GetUserBuddyWitchListByID", typeof(WSNetGetUserBuddyWitchListData), OnResultGetBuddyWitchList, null);
