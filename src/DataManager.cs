@@ -783,7 +783,7 @@ public static class DataManager
 		{
 			if ( value.CHARACTERID == charId )
 			{
-				SHOOT shootData = DataManager.GetSHOOT( (int)value.SHOOTID );
+				SHOOT shootData = DataManager.GetSHOOT( value.SHOOTID );
 				shootDatas.Add( shootData );
 			}
 		}	
