@@ -656,8 +656,7 @@ public static class DataManager
 
 		// The argument strings are converted by the ITEM_SHOP constructor. The ID comes out as -1,
 		// which callers can test for.
-		ITEM_SHOP item = new ITEM_SHOP( "-1", string.Empty, "0", "0", "0", "0", "0" );
-		return item;
+		return new ITEM_SHOP( "-1", string.Empty, "0", "0", "0", "0", "0" );
 	}
 
 	//...보스관련
@@ -783,8 +782,7 @@ public static class DataManager
 		{
 			if ( value.CHARACTERID == charId )
 			{
-				SHOOT shootData = DataManager.GetSHOOT( value.SHOOTID );
-				shootDatas.Add( shootData );
+				shootDatas.Add( DataManager.GetSHOOT( value.SHOOTID ) );
 			}
 		}	
 	}

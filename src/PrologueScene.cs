@@ -835,10 +835,9 @@ public class PrologueScene : MonoBehaviour
 		if(null != mLogoTitlePrefab)
 		{
 			GameObject addObj = NGUITools.AddChild(m_MainObject, mLogoTitlePrefab);
-			WSLogoTitleBehaviour addScript = addObj.GetComponent<WSLogoTitleBehaviour>();
 			// Every progress and login update in this class goes through this component;
 			// null-checks elsewhere cover a prefab without it.
-			mTitleBehaviour = addScript;
+			mTitleBehaviour = addObj.GetComponent<WSLogoTitleBehaviour>();
 			if (mTitleBehaviour)
 			{
 				mTitleBehaviour.ProgressRate = 0;

@@ -335,8 +335,7 @@ public class WSResourceManager : MonoBehaviour
     {
         if (mLoadedAssetBundles.ContainsKey(urlkey))
         {
-            GameObject bossObj = mLoadedAssetBundles[urlkey]._ab.Load(RESOURCE, typeof(GameObject)) as GameObject;
-            return bossObj;
+            return mLoadedAssetBundles[urlkey]._ab.Load(RESOURCE, typeof(GameObject)) as GameObject;
         }
 
         return null;
@@ -828,8 +827,7 @@ public class WSResourceManager : MonoBehaviour
 
             // mBossPrefabs is overwritten with whatever Load returns, even null, while the loaded
             // flag is still set.
-            GameObject bossObj = bundle.Load(bossData.RESOURCE, typeof(GameObject)) as GameObject;
-			mBossPrefabs = bossObj;
+			mBossPrefabs = bundle.Load(bossData.RESOURCE, typeof(GameObject)) as GameObject;
 
 			SHOOT shootData = DataManager.GetSHOOT( bossData.weapon01 );
 			if (!mBulletPrefabs.ContainsKey(shootData.RESOURCE))
