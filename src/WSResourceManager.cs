@@ -874,21 +874,21 @@ public class WSResourceManager : MonoBehaviour
 			// Covers the two pet slots, 0 and 1. Empty slots and pets already loaded are skipped.
 			for( int idx = 0; idx < 2; idx++ )
 			{
-				WSPetInfo ski = UserData.Instance.GetUsingPetInfoBySlot(idx);
+				WSPetInfo petInfo = UserData.Instance.GetUsingPetInfoBySlot(idx);
 				
-				if( ski == null ) {
+				if( petInfo == null ) {
 					continue;
 				}
 
-				if (mPetPrefabs.ContainsKey(ski.petData.PetID))
+				if (mPetPrefabs.ContainsKey(petInfo.petData.PetID))
 					continue;	
 
-				PET petData = DataManager.GetPETData(ski.petData.PetID);
+				PET petData = DataManager.GetPETData(petInfo.petData.PetID);
 				
 				GameObject petObj = bundle.Load(petData.RESOURCE, typeof(GameObject)) as GameObject;
 				if( petObj )
 				{
-					mPetPrefabs.Add(ski.petData.PetID, petObj);
+					mPetPrefabs.Add(petInfo.petData.PetID, petObj);
 				}		
             }
 
