@@ -295,7 +295,7 @@ public class WSNetworkManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The name keeps its spelling; the server call and the method string are "GetUserMessageListByID".
+	/// The server call and the method string are "GetUserMessageListByID".
 	/// </summary>
 	public void GetUserMassageListByID( OnReceiveNetResult cb )
 	{
