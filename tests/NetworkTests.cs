@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The client against the server stand-in, through the callers of the first commit and the rules they rest on.</summary>
+/// <summary>The client against the server stand-in, through the game's scripts that call it and the rules they rest on.</summary>
 public class NetworkTests
 {
 	const string Lobby = GameDriver.LobbyPath, Popup = "1_MainObject/dlg_Popup(Clone)";

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Rules of the project's own types (Dialog, sound, pools, tweens, shooter, trigger) that the jobs rest on.</summary>
+/// <summary>Rules of the project's own types (Dialog, sound, pools, tweens, shooter, trigger) that the lobby, the dialogs and the play rest on.</summary>
 public class OwnTypesTests
 {
 	const string Lobby = GameDriver.LobbyPath, Popup = "1_MainObject/dlg_Popup(Clone)";
