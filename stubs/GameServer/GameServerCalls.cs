@@ -173,7 +173,7 @@ public partial class GameServer
 			{
 				Witch w = mWitches.FirstOrDefault(x => x.ID == I("witchID") && x.UserID == u.ID);
 				int level = I("level");
-				bool attack = I("command") == 1;
+				bool attack = I("command") == (int)WSNetworkManager.eUpdateWitchInfoCommand.UWIC_ATTACK;
 				if (w == null) return R(RC_NOT_FOUND);
 				if (level != (attack ? w.AttackLevel : w.HPLevel) + 1 || level > MaxWitchLevel) return R(RC_NOT_ALLOWED);
 				bool paid = attack
@@ -190,14 +190,14 @@ public partial class GameServer
 				PET row = PetRow(p.PetID);
 				switch (I("command"))
 				{
-					case 1:
+					case (int)WSNetworkManager.eUpdatePetInfoCommand.UPIC_POWER:
 						if (p.PetPower >= row.PET_POWER_MAX) return R(RC_NOT_ALLOWED);
 						if (!Take(u, row.POWER_ITEM, row.POWER_AMOUNT)) return R(RC_NOT_ENOUGH);
 						return R(RC_OK, ++p.PetPower);
-					case 2:
+					case (int)WSNetworkManager.eUpdatePetInfoCommand.UPIC_USECOUNT:
 						if (!Take(u, row.COUNTDOWN_ITEM, row.COUNTDOWN_AMOUNT)) return R(RC_NOT_ENOUGH);
 						return R(RC_OK, ++p.UseCount);
-					case 3:
+					case (int)WSNetworkManager.eUpdatePetInfoCommand.UPIC_ACTION:
 						if (I("actionType") < 0 || I("actionType") > 2) return R(RC_NOT_ALLOWED);
 						if (!Take(u, row.ACTION_ITEM, row.ACTION_AMOUNT)) return R(RC_NOT_ENOUGH);
 						return R(RC_OK, p.ActionType = I("actionType"));
@@ -405,7 +405,7 @@ public partial class GameServer
 	IEnumerable<User> Buddies(User u) { return mUsers.Values.Where(b => b != u && FbID(b).Length > 0); }
 	string FbID(User u)
 	{
-		Auth a = mAuths.FirstOrDefault(x => x.UserID == u.ID && x.AuthType == 1);
+		Auth a = mAuths.FirstOrDefault(x => x.UserID == u.ID && x.AuthType == (int)WSNetworkManager.eAuthType.AT_FACEBOOK);
 		return a == null ? "" : a.AuthID;
 	}
 	DateTime HatSent(User from, User to)
