@@ -504,7 +504,7 @@ public class WSBossMonBehaviour : MonoBehaviour
 		
 		// The bonus popup shows 0.8 seconds after the base points, so the two numbers do not
 		// overlap.
-		WSEventTimer.Instance.AddTimer("showtimebonuspoint", 0.8f, new OnFinishTimer(ShowTimeBonusPoint), (int)mTimeBonus * (int)mTimeCountdown, WSEventTimer.eAddStyle.AddNew);
+		WSEventTimer.Instance.AddTimer("showtimebonuspoint", 0.8f, new OnFinishTimer(ShowTimeBonusPoint), mTimeBonus * (int)mTimeCountdown, WSEventTimer.eAddStyle.AddNew);
 		
 		//드랍템 아이템 : 보스 사망
 		for( int i = 0; i < mDropItemInfo.ITEMs.Length; ++i )
@@ -668,9 +668,9 @@ public class WSBossMonBehaviour : MonoBehaviour
 		
 		// The effect root's existing TweenScale is reused and played again if there is one;
 		// otherwise Begin creates it.
-		TweenScale bossEffectTween = (WSGameManager.Instance.mBossEffectRoot as Component).gameObject.GetComponent<TweenScale>();
+		TweenScale bossEffectTween = WSGameManager.Instance.mBossEffectRoot.gameObject.GetComponent<TweenScale>();
 		if(null == bossEffectTween)
-			bossEffectTween = TweenScale.Begin(( (WSGameManager.Instance.mBossEffectRoot as Component).gameObject ), 2.5f, Vector3.one * 0.2f );
+			bossEffectTween = TweenScale.Begin(( WSGameManager.Instance.mBossEffectRoot.gameObject ), 2.5f, Vector3.one * 0.2f );
 		else
 		{
 			bossEffectTween.Reset();

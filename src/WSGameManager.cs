@@ -870,7 +870,7 @@ public class WSGameManager : MonoBehaviour
 	
 	private void SpawnBossMonster(int idx)
 	{
-		Table.BOSS bossData = DataManager.GetBOSS((int)idx);
+		Table.BOSS bossData = DataManager.GetBOSS(idx);
 		
 		GameObject mResource = WSResourceManager.Instance.mBossPrefabs;
 		GameObject obj = GameObject.Instantiate(mResource) as GameObject;

@@ -349,13 +349,13 @@ public class WSMonsterBehaviour : MonoBehaviour {
 				go.transform.localRotation = Quaternion.identity;
 				go.transform.localScale = Vector3.one;
 				WSDropItem di = go.GetComponent<WSDropItem>();
-				if ((bool)di) {
+				if (di) {
 					di.Reset();
 					di.mItemData = itemData;
 					di.ReStart();
 				}
 				WSCollidee ce = go.GetComponent<WSCollidee>();
-				if ((bool)ce) {
+				if (ce) {
 					ce.Reset();
 					ce.HP = 1;
 					ce.mSize.Set(itemData.SIZE_X, itemData.SIZE_Y);
@@ -376,18 +376,18 @@ public class WSMonsterBehaviour : MonoBehaviour {
 				go.transform.localScale = Vector3.one;
 				// スプライト
 				UISprite spr = go.GetComponentInChildren<UISprite>();
-				if ((bool)spr) {
+				if (spr) {
 					spr.spriteName = itemData.RESOURCE;
 					spr.MakePixelPerfect();
 				}
 				WSDropItem di = go.GetComponent<WSDropItem>();
-				if ((bool)di) {
+				if (di) {
 					di.Reset();
 					di.mItemData = itemData;
 					di.ReStart();
 				}
 				WSCollidee ce = go.GetComponent<WSCollidee>();
-				if ((bool)ce) {
+				if (ce) {
 					ce.Reset();
 					ce.HP = 1;
 					ce.mSize.Set(itemData.SIZE_X, itemData.SIZE_Y);
