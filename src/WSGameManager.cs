@@ -991,8 +991,7 @@ public class WSGameManager : MonoBehaviour
 		{
 			if(null == mBonusManager)
 			{
-				WSBonusStageManager mManager = mMobRoot.gameObject.AddComponent<WSBonusStageManager>();
-				mBonusManager = mManager;
+				mBonusManager = mMobRoot.gameObject.AddComponent<WSBonusStageManager>();
 			}
 			mBonusManager.mStageID = UserData.Instance.sStageID;
 			mBonusManager.InitBonusStage(mBonusManager.mStageID);
@@ -1131,11 +1130,10 @@ public class WSGameManager : MonoBehaviour
 		{
 			if(mGoldPlus > 0.0f)
 			{
-				int tmpGold = GoldPoint;
 				// Pet gold skills are applied once, at final game over, as a fraction of the total
 				// coins. With mGoldPlus 0.0505 and 200 coins, 200 + (int)(10.1) = 210 coins. The
 				// cast truncates.
-				GoldPoint = GoldPoint + (int)(mGoldPlus * tmpGold);
+				GoldPoint = GoldPoint + (int)(mGoldPlus * GoldPoint);
 			}
 
 			Dialog.dlg_GameOver(OnCloseGameOverDlgSubsc, mRankPoint, mGoldPoint);

@@ -277,8 +277,7 @@ public class WSMonsterCreater
         wse1.HP = bossMon.HP;
         wse1.mCollisionType = WSCollider.CollisionType.CTRect;
         wse1.mSize.Set(bossMon.SIZE_X, bossMon.SIZE_Y);
-        WSCollidee.CollideeEventProc colavt = wsmonster.OnHPZero;
-        wse1.onHPZeroProc = colavt;
+        wse1.onHPZeroProc = wsmonster.OnHPZero;
         wse1.onLoseHPProc = wsmonster.OnLoseHP;
         // The boss starts with collisions off.
         wse1.mbEnableCollide = false;
