@@ -267,10 +267,10 @@ public class WSBonusBehaviour : MonoBehaviour {
 			GameObject objTemp = PoolManager.Spawn("dead01");
 			if( null == objTemp ) return;
 			
-			Vector3 vBulletPos = transform.localPosition;
-			vBulletPos.z = 0;// for under shadow
+			Vector3 vEffectPos = transform.localPosition;
+			vEffectPos.z = 0;// for under shadow
 			objTemp.transform.parent = WSGameManager.Instance.mFrontEffectRoot;
-			objTemp.transform.localPosition = vBulletPos;
+			objTemp.transform.localPosition = vEffectPos;
 			objTemp.transform.localRotation = Quaternion.identity;
 			objTemp.transform.localScale = Vector3.one;
 			

@@ -140,9 +140,9 @@ public class WSMonsterCreater
         Table.BOSS bossMon = DataManager.GetBOSS(idx);
         // idx picks the boss stats, sprites and size. bossCreate.BOSS picks only the asset bundle
         // name, so the two rows can differ.
-        Table.BOSS bossMon1 = DataManager.GetBOSS(bossCreate.BOSS);
+        Table.BOSS bundleBoss = DataManager.GetBOSS(bossCreate.BOSS);
 
-        string resName = "WSBoss_" + bossMon1.RESOURCE + ".unity3d";
+        string resName = "WSBoss_" + bundleBoss.RESOURCE + ".unity3d";
         string assetURL = WSConstantsTable.AssetBundleURL + resName;
 
         GameObject mobMiddleBoss =
@@ -223,11 +223,11 @@ public class WSMonsterCreater
             // frames, so the state machine can always find that state name.
             name = "aniattack02";
 
-            WSCharacterAnimState state3 =
+            WSCharacterAnimState state2 =
                 new WSCharacterAnimState(sprite, anim, "Boss_" + bossMon.RESOURCE + "_Attack_");
-            state3.mbLoop = true;
+            state2.mbLoop = true;
 
-            wsstatemachine.AddState(name, state3);
+            wsstatemachine.AddState(name, state2);
         }
 
         // attack3
