@@ -463,7 +463,7 @@ public class WSGameManager : MonoBehaviour
 				mGamePlayState = eGAMEPLAYSTATE.GPS_Playing;
 				
 				// Stage Title
-                Dialog.dlg_StageTitle((UserData.Instance.sStageID - 1) / 6 + 1, UserData.Instance.sStageID);
+                Dialog.dlg_StageTitle((UserData.Instance.sStageID - 1) / WSConstantsTable.sMaxStagePerLevel + 1, UserData.Instance.sStageID);
 				// Monsters start only when this timer fires OnFinishShowTitle, which also creates
 				// the main UI.
 				WSEventTimer.Instance.AddTimer("showtitle", 2.0f, OnFinishShowTitle, 0, WSEventTimer.eAddStyle.AddNew);
