@@ -463,7 +463,7 @@ public class WSGameManager : MonoBehaviour
 				mGamePlayState = eGAMEPLAYSTATE.GPS_Playing;
 				
 				// Stage Title
-                Dialog.dlg_StageTitle((UserData.Instance.sStageID - 1) / 6 + 1, UserData.Instance.sStageID);
+                Dialog.dlg_StageTitle((UserData.Instance.sStageID - 1) / WSConstantsTable.sMaxStagePerLevel + 1, UserData.Instance.sStageID);
 				// Monsters start only when this timer fires OnFinishShowTitle, which also creates
 				// the main UI.
 				WSEventTimer.Instance.AddTimer("showtitle", 2.0f, OnFinishShowTitle, 0, WSEventTimer.eAddStyle.AddNew);
@@ -870,7 +870,7 @@ public class WSGameManager : MonoBehaviour
 	
 	private void SpawnBossMonster(int idx)
 	{
-		Table.BOSS bossData = DataManager.GetBOSS((int)idx);
+		Table.BOSS bossData = DataManager.GetBOSS(idx);
 		
 		GameObject mResource = WSResourceManager.Instance.mBossPrefabs;
 		GameObject obj = GameObject.Instantiate(mResource) as GameObject;
@@ -991,8 +991,7 @@ public class WSGameManager : MonoBehaviour
 		{
 			if(null == mBonusManager)
 			{
-				WSBonusStageManager mManager = mMobRoot.gameObject.AddComponent<WSBonusStageManager>();
-				mBonusManager = mManager;
+				mBonusManager = mMobRoot.gameObject.AddComponent<WSBonusStageManager>();
 			}
 			mBonusManager.mStageID = UserData.Instance.sStageID;
 			mBonusManager.InitBonusStage(mBonusManager.mStageID);
@@ -1131,11 +1130,10 @@ public class WSGameManager : MonoBehaviour
 		{
 			if(mGoldPlus > 0.0f)
 			{
-				int tmpGold = GoldPoint;
 				// Pet gold skills are applied once, at final game over, as a fraction of the total
 				// coins. With mGoldPlus 0.0505 and 200 coins, 200 + (int)(10.1) = 210 coins. The
 				// cast truncates.
-				GoldPoint = GoldPoint + (int)(mGoldPlus * tmpGold);
+				GoldPoint = GoldPoint + (int)(mGoldPlus * GoldPoint);
 			}
 
 			Dialog.dlg_GameOver(OnCloseGameOverDlgSubsc, mRankPoint, mGoldPoint);
