@@ -10,7 +10,7 @@ public class WSEffectBullet : MonoBehaviour
 		Color c = mUiSprite.color;
 		c.a = 0.0f;
 		mUiSprite.color = c;
-		mState = 0;
+		mState = NONE;
 		
 		mCollider = GetComponent(typeof(WSCollider)) as WSCollider;
 		if( null != mCollider )
@@ -38,7 +38,7 @@ public class WSEffectBullet : MonoBehaviour
 		{
 		// Fade in and count down the delay; when it ends, turn collision on and switch to the fire
 		// animation.
-		case 0:
+		case NONE:
 		{
 			Color c = mUiSprite.color;
 			c.a += Time.deltaTime;
@@ -53,7 +53,7 @@ public class WSEffectBullet : MonoBehaviour
 			
 			if( mDelayTime <= 0.0f )
 			{
-				mState = 1;
+				mState = SPAWN_END;
 				
 				if( null != mCollider )
 					mCollider.EnableCollode = true;
@@ -65,7 +65,7 @@ public class WSEffectBullet : MonoBehaviour
 		break;
 		
 		// Active phase: the hit box stays enabled until mLifeTime runs out.
-		case 1:
+		case SPAWN_END:
 		{
 			Color c = mUiSprite.color;
 			c.a += Time.deltaTime;
@@ -76,7 +76,7 @@ public class WSEffectBullet : MonoBehaviour
 			mLifeTime -= Time.deltaTime;
 			if( mLifeTime <= 0.0f )
 			{
-				mState = 2;
+				mState = FIRE_END;
 				
 				if( null != mCollider )
 					mCollider.EnableCollode = false;
@@ -85,7 +85,7 @@ public class WSEffectBullet : MonoBehaviour
 		break;
 		
 		// Fade out with collision off, then destroy once alpha reaches 0.
-		case 2:
+		case FIRE_END:
 		{
 			Color c = mUiSprite.color;
 			c.a -= Time.deltaTime;
@@ -93,12 +93,12 @@ public class WSEffectBullet : MonoBehaviour
 			if( c.a <= 0.0f )
 			{
 				c.a = 0.0f;
-				mState = 3;
+				mState = AUTO_DESTROY;
 			}
 		}
 		break;
 		
-		case 3:
+		case AUTO_DESTROY:
 		{
 			DestroyImmediate( this.gameObject );
 		}
