@@ -148,20 +148,20 @@ public class WSEffectBullet : MonoBehaviour
 		if( 3 >= mHitEffect.Length )
 			return;
 
-		GameObject egotem = PoolManager.Spawn( mHitEffect );
+		GameObject eff = PoolManager.Spawn( mHitEffect );
 		
-		if( null == egotem )
+		if( null == eff )
 			return;
 		
 		Vector3 pos = this.transform.localPosition;
 		pos.z = 0;
 		
-		egotem.transform.parent = WSGameManager.Instance.mFrontEffectRoot;
-		egotem.transform.localPosition = pos;
-		egotem.transform.localRotation = Quaternion.identity;
-		egotem.transform.localScale = Vector3.one;
+		eff.transform.parent = WSGameManager.Instance.mFrontEffectRoot;
+		eff.transform.localPosition = pos;
+		eff.transform.localRotation = Quaternion.identity;
+		eff.transform.localScale = Vector3.one;
 		
-		UITweener tw = (UITweener) egotem.GetComponent( typeof(UITweener) );
+		UITweener tw = (UITweener) eff.GetComponent( typeof(UITweener) );
 		if( tw )
 		{
 			// Pooled objects are reset and replayed so they do not keep their old tween or
@@ -170,7 +170,7 @@ public class WSEffectBullet : MonoBehaviour
 			tw.Play( true );
 		}
 		
-		UISpriteAnimation as1 = (UISpriteAnimation) egotem.GetComponentInChildren( typeof(UISpriteAnimation) );
+		UISpriteAnimation as1 = (UISpriteAnimation) eff.GetComponentInChildren( typeof(UISpriteAnimation) );
 		if( as1 )
 		{
 			as1.Reset();
