@@ -184,8 +184,7 @@ public class WSBullet : MonoBehaviour {
 	// call WSCollider
 	public void OnColliderCrashed() {
 
-		string strSND = mHitSound;
-		WSSoundManager.Instance.PlayClipFromResourceManager(strSND, false);
+		WSSoundManager.Instance.PlayClipFromResourceManager(mHitSound, false);
 
 		// Radii of 1 or less count as no explosion. Only witch normal bullets deal splash damage
 		// here; other types only show the effect.

@@ -67,10 +67,7 @@ public class WSCollidee : MonoBehaviour {
             return false;
         }
 
-        bool bRet = false;
-        bRet = WSCollisionHelper.Rect2Rect(this.transform.localPosition, mSize, cd.CollidePosition, cd.mSize);
-
-        return bRet;
+        return WSCollisionHelper.Rect2Rect(this.transform.localPosition, mSize, cd.CollidePosition, cd.mSize);
 	}
 	
 	public virtual void OnCollisionProc(WSCollider cd, out int hp) {

@@ -177,8 +177,7 @@ public class WSPlayerBehavior : MonoBehaviour
         WSTweenTimeAlpha wstta = WSTweenTimeAlpha.Begin(this.gameObject, 0.1f, 1f, 0.0f, 1.5f);
         wstta.onFinished = OnFinishTweenTimeAlpha;        
 
-        UnityEngine.Object eff_hit = Object.Instantiate(mHitEffect);
-        GameObject eff = eff_hit as GameObject;
+        GameObject eff = Object.Instantiate(mHitEffect) as GameObject;
         Vector3 pos = this.transform.localPosition;
         pos.z = mHitEffect.transform.localPosition.z;
         eff.transform.parent = WSGameManager.Instance.mFrontEffectRoot;
