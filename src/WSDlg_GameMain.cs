@@ -373,7 +373,7 @@ public class WSDlg_GameMain : MonoBehaviour
 				Debug.Log("priteriaLog/////////0214 rankinfo222222 authID = " + obj.AuthID);
 			}
 
-			mCurrTargetScore = (int)obj.PlayScore;
+			mCurrTargetScore = obj.PlayScore;
 			
 			if( null != mLabelTargetScore )
 			{

@@ -676,7 +676,7 @@ public class WSPlayerBehavior : MonoBehaviour
     public void AddTransItem(int trans, float time, string eff)
     {
         // The transformation id is passed to the timer as its parameter.
-        WSEventTimer.Instance.AddTimer("addtrans", time, OnFinishTransItem, (object)trans, WSEventTimer.eAddStyle.UseExist);
+        WSEventTimer.Instance.AddTimer("addtrans", time, OnFinishTransItem, trans, WSEventTimer.eAddStyle.UseExist);
               
         Table.CHARACTER data = DataManager.GetCHARACTER(trans);
 
