@@ -25,10 +25,9 @@ public class ContentsFriendItem : GeneralContents {
 
     void PressButton_Delete()
     {
-        Type temp = m_Listener.GetType();
         // The handler is found by name only, public or not; if the listener has none, the press
         // does nothing.
-        MethodInfo callTest = temp.GetMethod("OnDeleteContents", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+        MethodInfo callTest = m_Listener.GetType().GetMethod("OnDeleteContents", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
 
         if (null == callTest)
             return;

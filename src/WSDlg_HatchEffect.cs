@@ -114,7 +114,7 @@ public class WSDlg_HatchEffect : MonoBehaviour
 			mTouchCnt++;
 			// Every three taps advance one crack sprite, so with four crack names taps 1-2 show
 			// index 0, tap 3 shows index 1, and tap 12 gives cracknum 4 and ends the touch phase.
-			int cracknum = (int)(mTouchCnt/3);
+			int cracknum = mTouchCnt/3;
 			{
 				string ss = "Sound/effect/UI_SND_BUTTEN_PET_COMBINATION_HIT";
 				WSSoundManager.Instance.PlayClip(ss, false);
