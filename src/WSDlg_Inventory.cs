@@ -218,12 +218,12 @@ public class WSDlg_Inventory : MonoBehaviour
 			{
 				Transform tr = dp.panel.cachedTransform;
 				
-				Vector3 topos = tr.localPosition;
+				Vector3 curPos = tr.localPosition;
 				// Converts the panel offset into the first visible cell index, with 100 units per
 				// cell and three cells already visible at the origin; x = -550 gives 5 - 3 = 2,
 				// and the remainder -50 rounds it up to 3.
-				int curStartX = (int)(topos.x / -100) - 3;
-				if(((int)(topos.x % -100)) <= -50)
+				int curStartX = (int)(curPos.x / -100) - 3;
+				if(((int)(curPos.x % -100)) <= -50)
 				{
 					++curStartX;
 				}
@@ -250,11 +250,11 @@ public class WSDlg_Inventory : MonoBehaviour
 			{
 				Transform tr = dp.panel.cachedTransform;
 				
-				Vector3 topos = tr.localPosition;
-				int curStartX = (int)(topos.x / -100) - 3;
+				Vector3 curPos = tr.localPosition;
+				int curStartX = (int)(curPos.x / -100) - 3;
 				// Uses a strict comparison here, unlike OnPrevPage, so a remainder of exactly -50
 				// does not round up.
-				if(((int)(topos.x % -100)) < -50)
+				if(((int)(curPos.x % -100)) < -50)
 				{
 					++curStartX;
 				}
