@@ -27,15 +27,15 @@ public class ContentsFriendItem : GeneralContents {
     {
         // The handler is found by name only, public or not; if the listener has none, the press
         // does nothing.
-        MethodInfo callTest = m_Listener.GetType().GetMethod("OnDeleteContents", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+        MethodInfo handler = m_Listener.GetType().GetMethod("OnDeleteContents", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
 
-        if (null == callTest)
+        if (null == handler)
             return;
 
         try
         {
             // Sends the grid index stored by Initialize.
-            callTest.Invoke(m_Listener, new object[] { m_GridIndex });
+            handler.Invoke(m_Listener, new object[] { m_GridIndex });
         }
         catch (TargetException)
         {

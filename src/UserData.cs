@@ -342,11 +342,11 @@ public class UserData
     {
         for (int i = 0; i < 2; ++i)
         {
-            WSPetInfo TempPetinfo = GetPetInfoByUniqId(mUsingPetSlot[i]);
-            if (TempPetinfo != null)
+            WSPetInfo petInfo = GetPetInfoByUniqId(mUsingPetSlot[i]);
+            if (petInfo != null)
             {
-                TempPetinfo.petData.UseCount--;
-                if (TempPetinfo.petData.UseCount <= 0)
+                petInfo.petData.UseCount--;
+                if (petInfo.petData.UseCount <= 0)
                 {
                     mUsingPetSlot[i] = 0;
                 }

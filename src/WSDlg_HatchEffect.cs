@@ -65,8 +65,8 @@ public class WSDlg_HatchEffect : MonoBehaviour
 				}
 			}
 			{
-				string ss = "Sound/effect/UI_SND_BUTTEN_PET_COMBINATION";
-				WSSoundManager.Instance.PlayClip(ss, false);
+				string soundPath = "Sound/effect/UI_SND_BUTTEN_PET_COMBINATION";
+				WSSoundManager.Instance.PlayClip(soundPath, false);
 			}
 			mState = eHatchEffectState.HES_1STEFFECT;
 			// Waits one second after the egg starts fading before the first effect appears.
@@ -116,8 +116,8 @@ public class WSDlg_HatchEffect : MonoBehaviour
 			// index 0, tap 3 shows index 1, and tap 12 gives cracknum 4 and ends the touch phase.
 			int cracknum = mTouchCnt/3;
 			{
-				string ss = "Sound/effect/UI_SND_BUTTEN_PET_COMBINATION_HIT";
-				WSSoundManager.Instance.PlayClip(ss, false);
+				string soundPath = "Sound/effect/UI_SND_BUTTEN_PET_COMBINATION_HIT";
+				WSSoundManager.Instance.PlayClip(soundPath, false);
 			}
 			// The egg hides only after the last crack sprite has been shown for three taps; an
 			// empty mCrackSprName hides it on the first tap.

@@ -662,10 +662,10 @@ public class WSDlg_Inventory : MonoBehaviour
 				int resitemid = 0;
 				// The resulting item id is the first field of a comma-separated reference; with
 				// fewer than two fields it stays 0.
-				string[] tmparr = rs.ResultReference.Split(',');
-				if(tmparr.Length >= 2)
+				string[] resultRefs = rs.ResultReference.Split(',');
+				if(resultRefs.Length >= 2)
 				{
-					resitemid = int.Parse(tmparr[0]);
+					resitemid = int.Parse(resultRefs[0]);
 				}
 				
 				Table.COMPOSE cpinfo = DataManager.GetComposeInfo(mSelectedItem.itemNo);
