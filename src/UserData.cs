@@ -806,7 +806,7 @@ public class UserData
 
         foreach (WSNetGetUserBuddyScoreByIDAndStageData info in sortList)
         {
-            WSNetGetUserAuthListData data = Instance.GetAuthInfo(1);
+            WSNetGetUserAuthListData data = Instance.GetAuthInfo((int)WSNetworkManager.eAuthType.AT_FACEBOOK);
             if (data != null && data.AuthID == info.AuthID)
             {
                 continue;

@@ -95,7 +95,7 @@ public class WSDlg_ChoiceWitch : MonoBehaviour {
 			WSNetGetUserAuthListData[] data = param as WSNetGetUserAuthListData[];
 				foreach(WSNetGetUserAuthListData ele in data)
 				{
-					if(ele.AuthType == 1) // FacebookID
+					if(ele.AuthType == (int)WSNetworkManager.eAuthType.AT_FACEBOOK) // FacebookID
 					{
 						FB.API("/"+ele.AuthID + "?fields=name", Facebook.HttpMethod.GET, OnFriendResponse);
 
