@@ -65,8 +65,8 @@ public class WSDlg_HatchEffect : MonoBehaviour
 				}
 			}
 			{
-				string ss = "Sound/effect/UI_SND_BUTTEN_PET_COMBINATION";
-				WSSoundManager.Instance.PlayClip(ss, false);
+				string soundPath = "Sound/effect/UI_SND_BUTTEN_PET_COMBINATION";
+				WSSoundManager.Instance.PlayClip(soundPath, false);
 			}
 			mState = eHatchEffectState.HES_1STEFFECT;
 			// Waits one second after the egg starts fading before the first effect appears.
@@ -114,10 +114,10 @@ public class WSDlg_HatchEffect : MonoBehaviour
 			mTouchCnt++;
 			// Every three taps advance one crack sprite, so with four crack names taps 1-2 show
 			// index 0, tap 3 shows index 1, and tap 12 gives cracknum 4 and ends the touch phase.
-			int cracknum = (int)(mTouchCnt/3);
+			int cracknum = mTouchCnt/3;
 			{
-				string ss = "Sound/effect/UI_SND_BUTTEN_PET_COMBINATION_HIT";
-				WSSoundManager.Instance.PlayClip(ss, false);
+				string soundPath = "Sound/effect/UI_SND_BUTTEN_PET_COMBINATION_HIT";
+				WSSoundManager.Instance.PlayClip(soundPath, false);
 			}
 			// The egg hides only after the last crack sprite has been shown for three taps; an
 			// empty mCrackSprName hides it on the first tap.
