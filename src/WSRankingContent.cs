@@ -121,10 +121,10 @@ public class WSRankingContent : MonoBehaviour
 		}
 
 		// 스테이지 처리
-		string temp = "Worldmap_st0" + (((data.StageID - 1) % WSConstantsTable.sMaxStagePerLevel) + 1).ToString();
+		string stageSpriteName = "Worldmap_st0" + (((data.StageID - 1) % WSConstantsTable.sMaxStagePerLevel) + 1).ToString();
 		if (null != mStageSprite)
 		{
-			mStageSprite.GetComponent< UISprite >().spriteName = temp;
+			mStageSprite.GetComponent< UISprite >().spriteName = stageSpriteName;
 		}
 
 		// 나이면 send Off
