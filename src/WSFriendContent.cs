@@ -145,16 +145,16 @@ public class WSFriendContent : MonoBehaviour
 				{
 					Debug.Log( "priteriaLog////////// InsertUserInvite Called" );
 					// 목록에 끼워넣는다.
-					WSNetGetUserInviteListData witch = new WSNetGetUserInviteListData();
+					WSNetGetUserInviteListData invite = new WSNetGetUserInviteListData();
 
-					witch.AuthID = mAuthID;
-					witch.AuthType = 1;
-					witch.InviteResult = 0;
-					witch.InviteRegist = System.DateTime.Now;
-					witch.UserID =  WSNetworkManager.Instance.UserID;
+					invite.AuthID = mAuthID;
+					invite.AuthType = 1;
+					invite.InviteResult = 0;
+					invite.InviteRegist = System.DateTime.Now;
+					invite.UserID =  WSNetworkManager.Instance.UserID;
 
 					// Set by key, so a second success for the same friend replaces the entry.
-					UserData.Instance.mInviteList[ witch.AuthID ] = witch;
+					UserData.Instance.mInviteList[ invite.AuthID ] = invite;
 
 
 					mbInvited = true;
