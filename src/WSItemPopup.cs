@@ -48,8 +48,7 @@ public class WSItemPopup : MonoBehaviour
 		// mButton 설정
 		if (mButtonUse)
 		{
-			// Despite its name, _isBlock being true enables the use button.
-			bool _isBlock = true;
+			bool _canUse = true;
 			
 			// 장착 불가 조건
 			if (0 == _item.TYPE)
@@ -61,25 +60,25 @@ public class WSItemPopup : MonoBehaviour
 					int _itemId = UserData.Instance.GetUsingBattleItemIDBySlot( idx );
 					if (_itemId == itemId)
 					{
-						_isBlock = false; // 장착중
+						_canUse = false; // 장착중
 						break;
 					}
 				}
 				
 				// 가지고 있지 않으면 막음
-				if (_isBlock)
+				if (_canUse)
 				{
 					if (0 >= UserData.Instance.GetUserItemUnitCount(itemId))
-						_isBlock = false;
+						_canUse = false;
 				}
 			}
 			// 전투 아이템 아님 장착 불가
 			else
 			{
-				_isBlock = false;
+				_canUse = false;
 			}
 			
-			mButtonUse.isEnabled = _isBlock;
+			mButtonUse.isEnabled = _canUse;
 		}
 		
 		// mButtonCompose 설정
