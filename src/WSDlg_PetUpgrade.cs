@@ -137,8 +137,8 @@ public class WSDlg_PetUpgrade : MonoBehaviour
 	{		
 		foreach (GameObject _item in mUsePetSlots)
 		{
-			UIPanel[] _panels3 = _item.GetComponentsInChildren<UIPanel>();
-			foreach (UIPanel _panel3 in _panels3) { Destroy(_panel3.gameObject); }
+			UIPanel[] _panels = _item.GetComponentsInChildren<UIPanel>();
+			foreach (UIPanel _panel in _panels) { Destroy(_panel.gameObject); }
 		}
 
 		// Two using slots are assumed, to match mUsePetSlots.
