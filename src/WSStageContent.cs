@@ -79,8 +79,7 @@ public class WSStageContent : MonoBehaviour
 		
 		// Guests, or players with no friend scores, have the friend area hidden.
 		if (UserData.Instance.mBuddyScoreList.Count != 0 && !UserData.Instance.mbGuestMode) {
-						Dictionary<int, WSNetGetUserBuddyScoreListData> dic = UserData.Instance.mBuddyScoreList;
-						foreach (KeyValuePair<int, WSNetGetUserBuddyScoreListData> item in dic) {
+						foreach (KeyValuePair<int, WSNetGetUserBuddyScoreListData> item in UserData.Instance.mBuddyScoreList) {
 								if (item.Value.StageID == stage) {
 										matchedScoreList.Add (item.Value);
 								}
