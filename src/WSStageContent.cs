@@ -96,19 +96,19 @@ public class WSStageContent : MonoBehaviour
 			if( 0 >= matchedScoreList.Count )
 				break;
 			
-			WSNetGetUserBuddyScoreListData lord = matchedScoreList[0];
+			WSNetGetUserBuddyScoreListData topScore = matchedScoreList[0];
 			for( int j=1; j<matchedScoreList.Count; j++ )
 			{
-				if( lord.Score < matchedScoreList[j].Score )
+				if( topScore.Score < matchedScoreList[j].Score )
 				{
-					lord = matchedScoreList[j];
+					topScore = matchedScoreList[j];
 					topIndex = j;
 				}
 			}
 			
 			matchedScoreList.RemoveAt( topIndex );
 			
-			mScoreList.Add( i, lord );
+			mScoreList.Add( i, topScore );
 			 
 		}	
 
