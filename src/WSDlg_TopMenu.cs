@@ -105,12 +105,12 @@ public class WSDlg_TopMenu : MonoBehaviour
 
 		// Auth slot 1 holds the social account id; without it the bar keeps its default picture
 		// and name.
-		if( UserData.Instance.GetAuthInfo(1) != null)
+		if( UserData.Instance.GetAuthInfo((int)WSNetworkManager.eAuthType.AT_FACEBOOK) != null)
 		{
 			// Both requests share one callback, which tells them apart by whether the reply text
 			// contains "name".
-			FB.API("/" + UserData.Instance.GetAuthInfo(1).AuthID + "/picture", Facebook.HttpMethod.GET, OnFriendResponse, null);
-			FB.API("/" + UserData.Instance.GetAuthInfo(1).AuthID + "?fields=name", Facebook.HttpMethod.GET, OnFriendResponse, null);
+			FB.API("/" + UserData.Instance.GetAuthInfo((int)WSNetworkManager.eAuthType.AT_FACEBOOK).AuthID + "/picture", Facebook.HttpMethod.GET, OnFriendResponse, null);
+			FB.API("/" + UserData.Instance.GetAuthInfo((int)WSNetworkManager.eAuthType.AT_FACEBOOK).AuthID + "?fields=name", Facebook.HttpMethod.GET, OnFriendResponse, null);
 		}
 	}
 	

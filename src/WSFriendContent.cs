@@ -115,7 +115,7 @@ public class WSFriendContent : MonoBehaviour
 			// it must not count as an invite.
 			if (!result.Text.Contains( "cancelled" ))
 			{
-				WSNetworkManager.Instance.InsertUserInvite( 1, mAuthID, new OnReceiveNetResult( OnInsertUserInvite ) );
+				WSNetworkManager.Instance.InsertUserInvite( (int)WSNetworkManager.eAuthType.AT_FACEBOOK, mAuthID, new OnReceiveNetResult( OnInsertUserInvite ) );
 			
 				Debug.Log( "Success Response:" + result.Text );
 			}
@@ -148,7 +148,7 @@ public class WSFriendContent : MonoBehaviour
 					WSNetGetUserInviteListData invite = new WSNetGetUserInviteListData();
 
 					invite.AuthID = mAuthID;
-					invite.AuthType = 1;
+					invite.AuthType = (int)WSNetworkManager.eAuthType.AT_FACEBOOK;
 					invite.InviteResult = 0;
 					invite.InviteRegist = System.DateTime.Now;
 					invite.UserID =  WSNetworkManager.Instance.UserID;
