@@ -278,46 +278,46 @@ public class WSDlg_PetExplainPopup : MonoBehaviour {
 	void OnAddUsePetItem()
 	{
 		WSPetNEggInfo ei = mCurrContentInfo.GetContentInfo();	
-		Table.PET charData = DataManager.GetPETData(ei.itemId);
+		Table.PET petData = DataManager.GetPETData(ei.itemId);
 		
-		Dialog.dlg_Confirm_UpgradeWitch(ei.uniquID, charData.COUNTDOWN_ITEM, charData.COUNTDOWN_AMOUNT,
-			UserData.Instance.GetUserItemUnitCount(charData.COUNTDOWN_ITEM), new WSDlg_Confirm_Upgrade.OnResCharUpgrade(OnResAddUsePetAmountSubsc));
+		Dialog.dlg_Confirm_UpgradeWitch(ei.uniquID, petData.COUNTDOWN_ITEM, petData.COUNTDOWN_AMOUNT,
+			UserData.Instance.GetUserItemUnitCount(petData.COUNTDOWN_ITEM), new WSDlg_Confirm_Upgrade.OnResCharUpgrade(OnResAddUsePetAmountSubsc));
 	}
 	
 	void OnUpgradePet()
 	{
 		WSPetNEggInfo ei = mCurrContentInfo.GetContentInfo();	
-		Table.PET charData = DataManager.GetPETData(ei.itemId);
+		Table.PET petData = DataManager.GetPETData(ei.itemId);
 		
-		Dialog.dlg_Confirm_UpgradeWitch(ei.uniquID, charData.POWER_ITEM, charData.POWER_AMOUNT,
-			UserData.Instance.GetUserItemUnitCount(charData.POWER_ITEM), new WSDlg_Confirm_Upgrade.OnResCharUpgrade(OnResUpgradePowerSubsc));
+		Dialog.dlg_Confirm_UpgradeWitch(ei.uniquID, petData.POWER_ITEM, petData.POWER_AMOUNT,
+			UserData.Instance.GetUserItemUnitCount(petData.POWER_ITEM), new WSDlg_Confirm_Upgrade.OnResCharUpgrade(OnResUpgradePowerSubsc));
 	}
 	
 	void OnFixPet()
 	{
 		WSPetNEggInfo ei = mCurrContentInfo.GetContentInfo();	
-		Table.PET charData = DataManager.GetPETData(ei.itemId);
+		Table.PET petData = DataManager.GetPETData(ei.itemId);
 		
-		Dialog.dlg_Confirm_UpgradeWitch(ei.uniquID, charData.ACTION_ITEM, charData.ACTION_AMOUNT,
-			UserData.Instance.GetUserItemUnitCount(charData.ACTION_ITEM), new WSDlg_Confirm_Upgrade.OnResCharUpgrade(OnResChangeMoveFixSubsc));
+		Dialog.dlg_Confirm_UpgradeWitch(ei.uniquID, petData.ACTION_ITEM, petData.ACTION_AMOUNT,
+			UserData.Instance.GetUserItemUnitCount(petData.ACTION_ITEM), new WSDlg_Confirm_Upgrade.OnResCharUpgrade(OnResChangeMoveFixSubsc));
 	}
 	
 	void OnRotatePet()
 	{
 		WSPetNEggInfo ei = mCurrContentInfo.GetContentInfo();	
-		Table.PET charData = DataManager.GetPETData(ei.itemId);
+		Table.PET petData = DataManager.GetPETData(ei.itemId);
 		
-		Dialog.dlg_Confirm_UpgradeWitch(ei.uniquID, charData.ACTION_ITEM, charData.ACTION_AMOUNT,
-			UserData.Instance.GetUserItemUnitCount(charData.ACTION_ITEM), new WSDlg_Confirm_Upgrade.OnResCharUpgrade(OnResChangeMoveRotateSubsc));
+		Dialog.dlg_Confirm_UpgradeWitch(ei.uniquID, petData.ACTION_ITEM, petData.ACTION_AMOUNT,
+			UserData.Instance.GetUserItemUnitCount(petData.ACTION_ITEM), new WSDlg_Confirm_Upgrade.OnResCharUpgrade(OnResChangeMoveRotateSubsc));
 	}
 	
 	void OnFollowPet()
 	{
 		WSPetNEggInfo ei = mCurrContentInfo.GetContentInfo();	
-		Table.PET charData = DataManager.GetPETData(ei.itemId);
+		Table.PET petData = DataManager.GetPETData(ei.itemId);
 		
-		Dialog.dlg_Confirm_UpgradeWitch(ei.uniquID, charData.ACTION_ITEM, charData.ACTION_AMOUNT,
-			UserData.Instance.GetUserItemUnitCount(charData.ACTION_ITEM), new WSDlg_Confirm_Upgrade.OnResCharUpgrade(OnResChangeMoveFollowSubsc));
+		Dialog.dlg_Confirm_UpgradeWitch(ei.uniquID, petData.ACTION_ITEM, petData.ACTION_AMOUNT,
+			UserData.Instance.GetUserItemUnitCount(petData.ACTION_ITEM), new WSDlg_Confirm_Upgrade.OnResCharUpgrade(OnResChangeMoveFollowSubsc));
 	}
 	
 	void OnResUpgradePowerSubsc(int res, int charId)
@@ -327,14 +327,14 @@ public class WSDlg_PetExplainPopup : MonoBehaviour {
 			WSPetInfo pi = UserData.Instance.GetPetInfoByUniqId(charId);
 			if(pi == null)
 				return;
-			Table.PET charData = DataManager.GetPETData(pi.petData.PetID);
-			if(pi.petData.PetPower >= charData.PET_POWER_MAX)
+			Table.PET petData = DataManager.GetPETData(pi.petData.PetID);
+			if(pi.petData.PetPower >= petData.PET_POWER_MAX)
 				return; // 최대치 넘게 업그레이드할 수 없다.
 			// 아이템 보유 검증
-			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(charData.POWER_ITEM); // 사용 아이템을 이곳에서 가져온다.
+			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(petData.POWER_ITEM); // 사용 아이템을 이곳에서 가져온다.
 			if(hi == null)
 				return;
-			if(hi.count < charData.POWER_AMOUNT) // 보유량을 충족하지 멋한다면
+			if(hi.count < petData.POWER_AMOUNT) // 보유량을 충족하지 멋한다면
 				return;
 			WSNetworkManager.Instance.UpdateUserItemPet(pi.petData.ID, WSNetworkManager.eUpdatePetInfoCommand.UPIC_POWER, hi.uniqId, 0, new OnReceiveNetResult(OnResultUpdateUserItemPetPower));
 			Dialog.dlg_Wait(true);	
@@ -344,12 +344,12 @@ public class WSDlg_PetExplainPopup : MonoBehaviour {
 			WSPetInfo pi = UserData.Instance.GetPetInfoByUniqId(charId);
 			if(pi == null)
 				return;
-			Table.PET charData = DataManager.GetPETData(pi.petData.PetID);
-			if(pi.petData.PetPower >= charData.PET_POWER_MAX)
+			Table.PET petData = DataManager.GetPETData(pi.petData.PetID);
+			if(pi.petData.PetPower >= petData.PET_POWER_MAX)
 				return; // 최대치 넘게 업그레이드할 수 없다.
 			
 			// 사용 아이템을 이곳에서 가져온다.
-			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(charData.POWER_ITEM);
+			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(petData.POWER_ITEM);
 			if(hi == null)
 				return;
 			WSNetworkManager.Instance.UpdateUserItemPet(pi.petData.ID, WSNetworkManager.eUpdatePetInfoCommand.UPIC_POWER, hi.uniqId, 0, new OnReceiveNetResult(OnResultUpdateUserItemPetPower));
@@ -365,13 +365,13 @@ public class WSDlg_PetExplainPopup : MonoBehaviour {
 			WSPetInfo pi = UserData.Instance.GetPetInfoByUniqId(charId);
 			if(pi == null)
 				return;
-			Table.PET charData = DataManager.GetPETData(pi.petData.PetID);
-			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(charData.COUNTDOWN_ITEM);
+			Table.PET petData = DataManager.GetPETData(pi.petData.PetID);
+			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(petData.COUNTDOWN_ITEM);
 			if(hi == null)
 				return;
 			
 			// 아이템 보유 검증
-			if(hi.count < charData.COUNTDOWN_AMOUNT) // 보유량을 충족하지 멋한다면
+			if(hi.count < petData.COUNTDOWN_AMOUNT) // 보유량을 충족하지 멋한다면
 				return;
 		
 			Debug.Log("nmkLog////// hi.uniqID = " + hi.uniqId);
@@ -383,10 +383,10 @@ public class WSDlg_PetExplainPopup : MonoBehaviour {
 			WSPetInfo pi = UserData.Instance.GetPetInfoByUniqId(charId);
 			if(pi == null)
 				return;	
-			Table.PET charData = DataManager.GetPETData(pi.petData.PetID);
+			Table.PET petData = DataManager.GetPETData(pi.petData.PetID);
 			
 			// 사용 아이템을 이곳에서 가져온다.
-			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(charData.COUNTDOWN_ITEM);
+			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(petData.COUNTDOWN_ITEM);
 			if(hi == null)
 				return;
 			Debug.Log("nmkLog////// Start UpdateUserItemPet");
@@ -403,13 +403,13 @@ public class WSDlg_PetExplainPopup : MonoBehaviour {
 			WSPetInfo pi = UserData.Instance.GetPetInfoByUniqId(charId);
 			if(pi == null)
 				return;
-			Table.PET charData = DataManager.GetPETData(pi.petData.PetID);
-			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(charData.ACTION_ITEM);
+			Table.PET petData = DataManager.GetPETData(pi.petData.PetID);
+			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(petData.ACTION_ITEM);
 			if(hi == null)
 				return;
 			
 			// 아이템 보유 검증
-			if(hi.count < charData.ACTION_AMOUNT) // 보유량을 충족하지 멋한다면
+			if(hi.count < petData.ACTION_AMOUNT) // 보유량을 충족하지 멋한다면
 				return;
 		
 			Debug.Log("nmkLog////// hi.uniqID = " + hi.uniqId);
@@ -421,10 +421,10 @@ public class WSDlg_PetExplainPopup : MonoBehaviour {
 			WSPetInfo pi = UserData.Instance.GetPetInfoByUniqId(charId);
 			if(pi == null)
 				return;	
-			Table.PET charData = DataManager.GetPETData(pi.petData.PetID);
+			Table.PET petData = DataManager.GetPETData(pi.petData.PetID);
 			
 			// 사용 아이템을 이곳에서 가져온다.
-			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(charData.ACTION_ITEM);
+			WSHaveItem hi = UserData.Instance.GetUserItemUnitByItemID(petData.ACTION_ITEM);
 			if(hi == null)
 				return;
 			Debug.Log("nmkLog////// Start UpdateUserItemPet");
