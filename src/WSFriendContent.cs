@@ -115,7 +115,7 @@ public class WSFriendContent : MonoBehaviour
 			// it must not count as an invite.
 			if (!result.Text.Contains( "cancelled" ))
 			{
-				WSNetworkManager.Instance.InsertUserInvite( 1, mAuthID, new OnReceiveNetResult( OnInsertUserInvite ) );
+				WSNetworkManager.Instance.InsertUserInvite( (int)WSNetworkManager.eAuthType.AT_FACEBOOK, mAuthID, new OnReceiveNetResult( OnInsertUserInvite ) );
 			
 				Debug.Log( "Success Response:" + result.Text );
 			}
@@ -145,16 +145,16 @@ public class WSFriendContent : MonoBehaviour
 				{
 					Debug.Log( "priteriaLog////////// InsertUserInvite Called" );
 					// 목록에 끼워넣는다.
-					WSNetGetUserInviteListData witch = new WSNetGetUserInviteListData();
+					WSNetGetUserInviteListData invite = new WSNetGetUserInviteListData();
 
-					witch.AuthID = mAuthID;
-					witch.AuthType = 1;
-					witch.InviteResult = 0;
-					witch.InviteRegist = System.DateTime.Now;
-					witch.UserID =  WSNetworkManager.Instance.UserID;
+					invite.AuthID = mAuthID;
+					invite.AuthType = (int)WSNetworkManager.eAuthType.AT_FACEBOOK;
+					invite.InviteResult = 0;
+					invite.InviteRegist = System.DateTime.Now;
+					invite.UserID =  WSNetworkManager.Instance.UserID;
 
 					// Set by key, so a second success for the same friend replaces the entry.
-					UserData.Instance.mInviteList[ witch.AuthID ] = witch;
+					UserData.Instance.mInviteList[ invite.AuthID ] = invite;
 
 
 					mbInvited = true;

@@ -79,8 +79,7 @@ public class WSStageContent : MonoBehaviour
 		
 		// Guests, or players with no friend scores, have the friend area hidden.
 		if (UserData.Instance.mBuddyScoreList.Count != 0 && !UserData.Instance.mbGuestMode) {
-						Dictionary<int, WSNetGetUserBuddyScoreListData> dic = UserData.Instance.mBuddyScoreList;
-						foreach (KeyValuePair<int, WSNetGetUserBuddyScoreListData> item in dic) {
+						foreach (KeyValuePair<int, WSNetGetUserBuddyScoreListData> item in UserData.Instance.mBuddyScoreList) {
 								if (item.Value.StageID == stage) {
 										matchedScoreList.Add (item.Value);
 								}
@@ -97,19 +96,19 @@ public class WSStageContent : MonoBehaviour
 			if( 0 >= matchedScoreList.Count )
 				break;
 			
-			WSNetGetUserBuddyScoreListData lord = matchedScoreList[0];
+			WSNetGetUserBuddyScoreListData topScore = matchedScoreList[0];
 			for( int j=1; j<matchedScoreList.Count; j++ )
 			{
-				if( lord.Score < matchedScoreList[j].Score )
+				if( topScore.Score < matchedScoreList[j].Score )
 				{
-					lord = matchedScoreList[j];
+					topScore = matchedScoreList[j];
 					topIndex = j;
 				}
 			}
 			
 			matchedScoreList.RemoveAt( topIndex );
 			
-			mScoreList.Add( i, lord );
+			mScoreList.Add( i, topScore );
 			 
 		}	
 
